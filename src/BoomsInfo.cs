@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class BoomsInfo
+{
+    public Vector3[] pos;
+}

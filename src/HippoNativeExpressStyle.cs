@@ -1,0 +1,6 @@
+#if UNITY_ANDROID
+public class HippoNativeExpressStyle
+{
+    public int radius;
+}
+#endif

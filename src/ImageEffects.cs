@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members besides an empty constructor.
+/// </summary>
+public class ImageEffects {
+
+    public ImageEffects()
+	{
+	}
+}

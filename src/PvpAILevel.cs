@@ -1,0 +1,204 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Opponent skill settings from Data/PvpAILevel. Each Time value pairs with a RangeDelta; the field
+/// defaults apply only until a CSV row overwrites them.
+/// </summary>
+public class PvpAILevel {
+    private int _Id;
+
+    private static Dictionary<int, PvpAILevel> levelsInfo;
+
+    public int Id
+    {
+        get
+        {
+            return _Id;
+        }
+        set
+        {
+            _Id = value;
+        }
+    }
+
+    public float _RunSpeed = 0.04f;
+
+    public float RunSpeed
+    {
+        get
+        {
+            return _RunSpeed;
+        }
+        set
+        {
+            _RunSpeed = value;
+        }
+    }
+
+    public float _RunSpeedRangeDelta = 0.01f;
+    public float RunSpeedRangeDelta
+    {
+        get
+        {
+            return _RunSpeedRangeDelta;
+        }
+        set
+        {
+            _RunSpeedRangeDelta = value;
+        }
+    }
+
+    public float _DefendThinkTime = 0.01f;
+    /// <summary>事件间隔</summary>
+    public float DefendThinkTime
+    {
+        get
+        {
+            return _DefendThinkTime;
+        }
+        set
+        {
+            _DefendThinkTime = value;
+        }
+    }
+
+    public float _DefendThinkRangeDelta = 0.01f;
+    public float DefendThinkRangeDelta
+    {
+        get
+        {
+            return _DefendThinkRangeDelta;
+        }
+        set
+        {
+            _DefendThinkRangeDelta = value;
+        }
+    }
+
+    public float _AdjustThinkTime = 0.01f;
+    /// <summary>事件间隔</summary>
+    public float AdjustThinkTime
+    {
+        get
+        {
+            return _AdjustThinkTime;
+        }
+        set
+        {
+            _AdjustThinkTime = value;
+        }
+    }
+
+    public float _AdjustThinkRangeDelta = 0.01f;
+    public float AdjustThinkRangeDelta
+    {
+        get
+        {
+            return _AdjustThinkRangeDelta;
+        }
+        set
+        {
+            _AdjustThinkRangeDelta = value;
+        }
+    }
+
+    public float _ShootThinkTime = 0.01f;
+    /// <summary>事件间隔</summary>
+    public float ShootThinkTime
+    {
+        get
+        {
+            return _ShootThinkTime;
+        }
+        set
+        {
+            _ShootThinkTime = value;
+        }
+    }
+
+    public float _ShootThinkRangeDelta = 0.01f;
+    public float ShootThinkRangeDelta
+    {
+        get
+        {
+            return _ShootThinkRangeDelta;
+        }
+        set
+        {
+            _ShootThinkRangeDelta = value;
+        }
+    }
+
+    /// <summary>
+    /// Counts CSV rows, including duplicates, so it can exceed the number of distinct levels.
+    /// </summary>
+    private static int _AiCount = 0;
+    public static int AICount
+    {
+        get { return _AiCount; }
+    }
+
+    private PvpAILevel() { }
+
+    /// <summary>
+    /// An unknown id falls back to a random level, but that random value is used as an id between 0
+    /// and Count minus 1. With ids 1 to 3, a pick of 0 throws KeyNotFoundException. Throws
+    /// NullReferenceException before initByConf.
+    /// </summary>
+    public static PvpAILevel getAILevelConf(int aiLevelId)
+    {
+        if (levelsInfo.ContainsKey(aiLevelId))
+        {
+            return levelsInfo[aiLevelId];
+        }
+        int tmp = Random.Range(0, levelsInfo.Count);
+        return levelsInfo[tmp];
+    }
+
+    private static List<string> levelConfHeader = new List<string>();
+
+    public static void initByConf()
+    {
+        levelConfHeader = new List<string>();
+        levelConfHeader.Add("id");
+        levelConfHeader.Add("runSpeed");
+        levelConfHeader.Add("runSpeedRangeDelta");
+        levelConfHeader.Add("defendThinkTime");
+        levelConfHeader.Add("defendThinkRangeDelta");
+        levelConfHeader.Add("adjustThinkTime");
+        levelConfHeader.Add("adjustThinkRangeDelta");
+        levelConfHeader.Add("shootThinkTime");
+        levelConfHeader.Add("shootThinkRangeDelta");
+
+        List<Dictionary<string, string>> dics = FileUtil.ParseCSVByFilePath("Data/PvpAILevel", levelConfHeader, ',');
+        levelsInfo = new Dictionary<int, PvpAILevel>();
+        // Set from the row count before parsing, so it stays updated even if a later row fails to
+        // parse.
+        _AiCount = dics.Count;
+        for (int i = 0; i < dics.Count; ++i)
+        {
+            Dictionary<string, string> levelData = dics[i];
+            PvpAILevel level = new PvpAILevel();
+            parseLevelData(level, levelData);
+            levelsInfo[level._Id] = level;
+        }
+    }
+
+    /// <summary>
+    /// float.Parse follows the current culture, so a locale using a comma as the decimal separator
+    /// reads these values differently.
+    /// </summary>
+    private static void parseLevelData(PvpAILevel l, Dictionary<string, string> levelData)
+    {
+        l.Id = int.Parse(levelData["id"]);
+        l.RunSpeed = float.Parse(levelData["runSpeed"]);
+        l.RunSpeedRangeDelta = float.Parse(levelData["runSpeedRangeDelta"]);
+        l.DefendThinkTime = float.Parse(levelData["defendThinkTime"]);
+        l.DefendThinkRangeDelta = float.Parse(levelData["defendThinkRangeDelta"]);
+        l.AdjustThinkTime = float.Parse(levelData["adjustThinkTime"]);
+        l.AdjustThinkRangeDelta = float.Parse(levelData["adjustThinkRangeDelta"]);
+        l.ShootThinkTime = float.Parse(levelData["shootThinkTime"]);
+        l.ShootThinkRangeDelta = float.Parse(levelData["shootThinkRangeDelta"]);
+    }
+}
