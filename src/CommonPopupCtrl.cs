@@ -1,4 +1,3 @@
-using HippoSDKUnity;
 using NetEarnSDK;
 using System;
 using System.Collections;

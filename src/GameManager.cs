@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Spine.Unity;
-using DG.Tweening;
 using NetEarnSDK;
-using NetEarnSDK.Model;
 using Common;
 
 /// <summary>

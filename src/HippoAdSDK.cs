@@ -1,6 +1,5 @@
 #if UNITY_ANDROID
 using MoPubInternal.ThirdParty.MiniJSON;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Button = UnityEngine.UI.Button;

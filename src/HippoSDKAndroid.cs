@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using MoPubInternal.ThirdParty.MiniJSON;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Button = UnityEngine.UI.Button;

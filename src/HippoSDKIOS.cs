@@ -1,5 +1,4 @@
 using MoPubInternal.ThirdParty.MiniJSON;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Common;
 using Config;
-using DTO;
 using Ad;
 
 public class LuckyBoxPanelController : MonoBehaviour

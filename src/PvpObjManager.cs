@@ -1,6 +1,4 @@
 using Common;
-using com.prinotec.anim;
-using com.prinotec.game;
 using NetEarnSDK;
 using System;
 using System.Collections.Generic;

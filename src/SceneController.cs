@@ -1,6 +1,5 @@
 using Common;
 using LitJson;
-using com.belvotec.data;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -172,6 +171,12 @@ public class SceneController : MonoBehaviour
         InitLevetBlocks();
         // 初始化玩家
         InitPlayer();
+
+        // 初始化炸弹(只在关卡模式)
+        if (GameManager.instance.CurGameType == GameManager.GameType.pve)
+        {
+            InitBomb();
+        }
         
         // 初始化AI 
         InitEnemy();

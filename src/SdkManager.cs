@@ -89,6 +89,11 @@ public class SdkManager : MonoBehaviour
 
     public delegate void EventHandler(int reqID, ResponseState state, PlatformType type, Hashtable data);
 
+    // 领取金币的来源，作为GetGold的relate上报
+    public static class GetGoldFrom
+    {
+        public const int VideoGetGold = 1;
+    }
 
     #endregion
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// Disc behaviour: keeps a flying disc at the current speed, counts hits to step that speed up,

@@ -233,7 +233,7 @@ namespace NetEarnSDK
             return Encoding.Default.GetBytes(bodystr);
         }
 
-        public static byte[] GetNormalBody(Hashtable data)
+        public static byte[] GetNormalBody(Hashtable data = null)
         {
             if (data == null)
             {

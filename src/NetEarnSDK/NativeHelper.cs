@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using unityutil;
 using System;
 
 namespace NetEarnSDK
