@@ -321,7 +321,7 @@ namespace UnityEngine
 
         internal static Type ResolveType(string name)
         {
-            Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            Assembly[] assemblies = Runtime.EngineAssemblies();
             Type cached;
             if (s_Types.TryGetValue(name, out cached) && (cached != null || assemblies.Length == s_AssemblyCount))
             {
@@ -336,7 +336,7 @@ namespace UnityEngine
                 catch (Exception)
                 {
                 }
-                assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                assemblies = Runtime.EngineAssemblies();
             }
             s_AssemblyCount = assemblies.Length;
             Type best = null;

@@ -114,6 +114,13 @@ namespace UnityEngine
             }
         }
 
+        // The assemblies loaded beside the engine: a host may run several games side by side in
+        // their own load contexts, and each engine only sees its own game.
+        internal static System.Reflection.Assembly[] EngineAssemblies()
+        {
+            return System.Linq.Enumerable.ToArray(System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Runtime).Assembly).Assemblies);
+        }
+
         internal static void LogException(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null)
