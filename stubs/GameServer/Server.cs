@@ -4,20 +4,18 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
-using System.Threading;
 using System.Threading.Tasks;
 using NetEarnSDK;
 
 namespace GameServer
 {
     /// <summary>
-    /// One HTTP/1.1 server on 127.0.0.1 that answers every host of HostMap. Users live in memory.
+    /// One HTTP server on 127.0.0.1 that answers every host of HostMap. Users live in memory.
     /// Answers are HTTP 200 with {"code":0,"is_update":false,"data":{...}}, or a non-zero code
     /// (see src/Resources/Json/Errcode.json) and no data.
     /// </summary>
@@ -90,10 +88,8 @@ namespace GameServer
         private readonly object gate = new object();
         private readonly Dictionary<string, User> byToken = new Dictionary<string, User>();
         private readonly Dictionary<string, User> byLogin = new Dictionary<string, User>();
-        private readonly TcpListener listener;
-        private readonly CancellationTokenSource stop = new CancellationTokenSource();
+        private readonly HttpListener listener = new HttpListener();
         private long nextId = 10001;
-        private static byte[] avatar;
 
         public int Port { get; private set; }
 
@@ -109,9 +105,17 @@ namespace GameServer
 
         private Server(int port)
         {
-            listener = new TcpListener(IPAddress.Loopback, port);
+            if (port == 0)
+            {
+                // A free loopback port: the system picks one, then the listener takes it.
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            Port = port;
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
-            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             Task.Run(AcceptLoop);
         }
 
@@ -123,208 +127,47 @@ namespace GameServer
 
         public void Dispose()
         {
-            if (stop.IsCancellationRequested)
-            {
-                return;
-            }
-            stop.Cancel();
-            listener.Stop();
+            listener.Close();
         }
-
-        #region HTTP
 
         private async Task AcceptLoop()
         {
-            while (!stop.IsCancellationRequested)
+            while (listener.IsListening)
             {
-                TcpClient client;
+                HttpListenerContext context;
                 try
                 {
-                    client = await listener.AcceptTcpClientAsync(stop.Token);
+                    context = await listener.GetContextAsync();
                 }
                 catch (Exception)
                 {
                     return;
                 }
-                _ = Task.Run(() => Serve(client));
+                _ = Task.Run(() => Serve(context));
             }
         }
 
-        private void Serve(TcpClient client)
+        private void Serve(HttpListenerContext context)
         {
-            using (client)
+            try
             {
-                try
-                {
-                    NetworkStream stream = client.GetStream();
-                    stream.ReadTimeout = 10000;
-                    string head = ReadHead(stream, out byte[] rest);
-                    if (head == null)
-                    {
-                        return;
-                    }
-                    string[] lines = head.Split("\r\n");
-                    string[] first = lines[0].Split(' ');
-                    if (first.Length < 2)
-                    {
-                        return;
-                    }
-                    var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    for (int i = 1; i < lines.Length; i++)
-                    {
-                        int colon = lines[i].IndexOf(':');
-                        if (colon > 0)
-                        {
-                            headers[lines[i].Substring(0, colon).Trim()] = lines[i].Substring(colon + 1).Trim();
-                        }
-                    }
-                    byte[] body = ReadBody(stream, headers, rest);
-                    string path = first[1];
-                    int q = path.IndexOf('?');
-                    if (q >= 0)
-                    {
-                        path = path.Substring(0, q);
-                    }
-                    if (path.StartsWith("http://") || path.StartsWith("https://"))
-                    {
-                        path = new Uri(path).AbsolutePath;
-                    }
-                    headers.TryGetValue("Authorization", out string token);
-                    Reply reply = Handle(first[0].ToUpperInvariant(), path, token, body);
-                    string status = reply.Status == 200 ? "200 OK" : reply.Status == 404 ? "404 Not Found" : reply.Status + " Error";
-                    string top = "HTTP/1.1 " + status + "\r\nContent-Type: " + reply.ContentType + "\r\nContent-Length: " + reply.Body.Length + "\r\nConnection: close\r\n\r\n";
-                    byte[] topBytes = Encoding.ASCII.GetBytes(top);
-                    stream.Write(topBytes, 0, topBytes.Length);
-                    stream.Write(reply.Body, 0, reply.Body.Length);
-                    stream.Flush();
-                }
-                catch (Exception)
-                {
-                    // A broken connection only ends that request.
-                }
+                MemoryStream body = new MemoryStream();
+                context.Request.InputStream.CopyTo(body);
+                Reply reply = Handle(context.Request.HttpMethod, context.Request.Url.AbsolutePath, context.Request.Headers["Authorization"], body.ToArray());
+                context.Response.StatusCode = reply.Status;
+                context.Response.ContentType = reply.ContentType;
+                context.Response.ContentLength64 = reply.Body.Length;
+                context.Response.OutputStream.Write(reply.Body, 0, reply.Body.Length);
+            }
+            catch (Exception)
+            {
+                // A broken connection only ends that request.
+            }
+            finally
+            {
+                context.Response.Close();
             }
         }
-
-        private static string ReadHead(Stream stream, out byte[] rest)
-        {
-            var buf = new MemoryStream();
-            byte[] chunk = new byte[4096];
-            while (true)
-            {
-                byte[] all = buf.GetBuffer();
-                int len = (int)buf.Length;
-                for (int i = 3; i < len; i++)
-                {
-                    if (all[i - 3] == '\r' && all[i - 2] == '\n' && all[i - 1] == '\r' && all[i] == '\n')
-                    {
-                        rest = new byte[len - i - 1];
-                        Array.Copy(all, i + 1, rest, 0, rest.Length);
-                        return Encoding.Latin1.GetString(all, 0, i - 3);
-                    }
-                }
-                if (len > 65536)
-                {
-                    break;
-                }
-                int n = stream.Read(chunk, 0, chunk.Length);
-                if (n <= 0)
-                {
-                    break;
-                }
-                buf.Write(chunk, 0, n);
-            }
-            rest = null;
-            return null;
-        }
-
-        private static byte[] ReadBody(Stream stream, Dictionary<string, string> headers, byte[] rest)
-        {
-            var input = new MemoryStream();
-            input.Write(rest, 0, rest.Length);
-            input.Position = 0;
-            Stream all = new ConcatStream(input, stream);
-            var body = new MemoryStream();
-            if (headers.TryGetValue("Transfer-Encoding", out string te) && te.IndexOf("chunked", StringComparison.OrdinalIgnoreCase) >= 0)
-            {
-                while (true)
-                {
-                    string sizeLine = ReadLine(all);
-                    int semi = sizeLine.IndexOf(';');
-                    int size = int.Parse(semi >= 0 ? sizeLine.Substring(0, semi) : sizeLine, NumberStyles.HexNumber);
-                    if (size == 0)
-                    {
-                        break;
-                    }
-                    Copy(all, body, size);
-                    ReadLine(all);
-                }
-            }
-            else if (headers.TryGetValue("Content-Length", out string cl))
-            {
-                Copy(all, body, int.Parse(cl));
-            }
-            return body.ToArray();
-        }
-
-        private static string ReadLine(Stream s)
-        {
-            var sb = new StringBuilder();
-            int b;
-            while ((b = s.ReadByte()) >= 0 && b != '\n')
-            {
-                if (b != '\r')
-                {
-                    sb.Append((char)b);
-                }
-            }
-            return sb.ToString().Trim();
-        }
-
-        private static void Copy(Stream from, Stream to, int count)
-        {
-            byte[] buf = new byte[8192];
-            while (count > 0)
-            {
-                int n = from.Read(buf, 0, Math.Min(buf.Length, count));
-                if (n <= 0)
-                {
-                    throw new IOException("body cut short");
-                }
-                to.Write(buf, 0, n);
-                count -= n;
-            }
-        }
-
-        /// <summary>Reads what was already buffered, then the socket.</summary>
-        private sealed class ConcatStream : Stream
-        {
-            private readonly Stream a;
-            private readonly Stream b;
-
-            public ConcatStream(Stream a, Stream b)
-            {
-                this.a = a;
-                this.b = b;
-            }
-
-            public override int Read(byte[] buffer, int offset, int count)
-            {
-                int n = a.Read(buffer, offset, count);
-                return n > 0 ? n : b.Read(buffer, offset, count);
-            }
-
-            public override bool CanRead => true;
-            public override bool CanSeek => false;
-            public override bool CanWrite => false;
-            public override long Length => throw new NotSupportedException();
-            public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
-            public override void Flush() { }
-            public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
-            public override void SetLength(long value) => throw new NotSupportedException();
-            public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
-        }
-
-        #endregion
 
         #region 接口
 
@@ -333,7 +176,7 @@ namespace GameServer
             if (method == "GET" && !path.StartsWith("/api/"))
             {
                 // 头像等图片: 空白占位图
-                return new Reply { ContentType = "image/png", Body = Avatar() };
+                return new Reply { ContentType = "image/png", Body = avatar };
             }
             if (method != "POST")
             {
@@ -692,72 +535,8 @@ namespace GameServer
 
         #endregion
 
-        #region 占位图
-
-        /// <summary>A blank white 132x132 PNG.</summary>
-        private static byte[] Avatar()
-        {
-            if (avatar != null)
-            {
-                return avatar;
-            }
-            const int size = 132;
-            var raw = new MemoryStream();
-            using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-            {
-                byte[] line = new byte[1 + size * 3];
-                for (int i = 1; i < line.Length; i++)
-                {
-                    line[i] = 255;
-                }
-                for (int y = 0; y < size; y++)
-                {
-                    z.Write(line, 0, line.Length);
-                }
-            }
-            var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
-            byte[] ihdr = new byte[13];
-            BigEndian(ihdr, 0, size);
-            BigEndian(ihdr, 4, size);
-            ihdr[8] = 8;
-            ihdr[9] = 2;
-            PngChunk(png, "IHDR", ihdr);
-            PngChunk(png, "IDAT", raw.ToArray());
-            PngChunk(png, "IEND", new byte[0]);
-            avatar = png.ToArray();
-            return avatar;
-        }
-
-        private static void PngChunk(Stream png, string type, byte[] data)
-        {
-            byte[] head = new byte[8];
-            BigEndian(head, 0, data.Length);
-            Encoding.ASCII.GetBytes(type, 0, 4, head, 4);
-            png.Write(head, 0, 8);
-            png.Write(data, 0, data.Length);
-            uint crc = 0xFFFFFFFF;
-            for (int i = 4; i < 8 + data.Length; i++)
-            {
-                crc ^= i < 8 ? head[i] : data[i - 8];
-                for (int k = 0; k < 8; k++)
-                {
-                    crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
-                }
-            }
-            byte[] tail = new byte[4];
-            BigEndian(tail, 0, (int)~crc);
-            png.Write(tail, 0, 4);
-        }
-
-        private static void BigEndian(byte[] b, int at, int v)
-        {
-            b[at] = (byte)(v >> 24);
-            b[at + 1] = (byte)(v >> 16);
-            b[at + 2] = (byte)(v >> 8);
-            b[at + 3] = (byte)v;
-        }
-
-        #endregion
+        // 占位图: a blank white 132x132 PNG.
+        private static readonly byte[] avatar = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAIQAAACECAIAAADeJhTwAAAAyUlEQVR42u3RMQEAAACCMPuX1hoeIwJLdVMsgCEYMAQDhmDAEAwYggFDMAQDhmDAEAwYggFDMGAIBgzBEAwYggFDMGAIBgzBgCEYMARDMGAIBgzBgCEYMAQDhmDAEAzBgCEYMAQDhmDAEAwYggFDMAQDhmDAEAwYggFDMGAIBgzBEAwYggFDMGAIBgzBgCEYMARDMGAIBgzBgCEYMAQDhmDAEAzBgCEYMAQDhmDAEAwYggFDMAQDhmDAEAwYggFDMGAIBgzBEIzHBs5qb7b5CFTbAAAAAElFTkSuQmCC");
     }
 }
