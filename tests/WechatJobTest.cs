@@ -1,0 +1,27 @@
+using NetEarnSDK;
+using Xunit;
+
+public class WechatJobTest
+{
+    [Fact]
+    public void WechatButtonSignsInLogsInAndBinds()
+    {
+        Isolated.Run(Scenario);
+    }
+
+    private static void Scenario()
+    {
+        Play.Boot();
+        Play.Click("Canvas/ui_loginview(Clone)/down/btn_wechat");
+        Play.Wait(1f);
+        Assert.False(Play.Active("Canvas/ui_loginview(Clone)"));
+        Assert.True(UserInfoMgr.Instance.isLogin);
+        Assert.False(string.IsNullOrEmpty(UserInfoMgr.Instance.token));
+        Assert.Equal("微信玩家", UserInfoMgr.Instance.nickName);
+        Assert.Equal("http://avatar.example/headimg/132", UserInfoMgr.Instance.headImgUrl);
+        Assert.False(UserInfoMgr.Instance.isVisitor);
+        Assert.True(SdkManager.Instance.IsBinding);
+        Assert.Equal(1, Play.Count("eventId: 880003"));
+        Play.NoExceptions();
+    }
+}
