@@ -532,11 +532,6 @@ namespace UnityEngine
     {
         private static System.Random rng = new System.Random();
 
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
-
         public static float value { get { return (float)rng.NextDouble(); } }
 
         public static int Range(int min, int max)

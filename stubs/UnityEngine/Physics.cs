@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         private Vector3 m_Velocity;
-        private Vector3 m_AngularVelocity;
         private bool m_UseGravity = true;
         private bool m_IsKinematic;
 
@@ -12,12 +11,6 @@ namespace UnityEngine
         {
             get { return m_Velocity; }
             set { m_Velocity = value; }
-        }
-
-        public Vector3 angularVelocity
-        {
-            get { return m_AngularVelocity; }
-            set { m_AngularVelocity = value; }
         }
 
         public bool useGravity

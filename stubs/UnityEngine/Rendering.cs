@@ -22,7 +22,6 @@ namespace UnityEngine
     {
         private Shader m_Shader;
         private Color m_Color = Color.white;
-        private Texture m_MainTexture;
 
         public Material(Shader shader)
         {
@@ -38,7 +37,6 @@ namespace UnityEngine
             name = source.name;
             m_Shader = source.m_Shader;
             m_Color = source.m_Color;
-            m_MainTexture = source.m_MainTexture;
         }
 
         public Shader shader
@@ -53,11 +51,6 @@ namespace UnityEngine
             set { m_Color = value; }
         }
 
-        public Texture mainTexture
-        {
-            get { return m_MainTexture; }
-            set { m_MainTexture = value; }
-        }
     }
 
     public class Texture : Object
@@ -261,7 +254,6 @@ namespace UnityEngine
         }
 
         public void SetLayerWeight(int layerIndex, float weight) { m_Params["#layer" + layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) { return Get("#layer" + layerIndex, layerIndex == 0 ? 1f : 0f); }
 
         public void Play(string stateName)
         {
@@ -376,7 +368,6 @@ namespace UnityEngine
     {
         private AudioClip m_Clip;
         private float m_Volume = 1f;
-        private bool m_Mute;
         private bool m_Loop;
         private bool m_Playing;
         private float m_StartedAt;
@@ -393,12 +384,6 @@ namespace UnityEngine
         {
             get { return m_Volume; }
             set { m_Volume = Mathf.Clamp01(value); }
-        }
-
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
         }
 
         public bool loop

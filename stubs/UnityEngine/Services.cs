@@ -227,8 +227,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        private static string s_PersistentDataPath;
-
         public static int targetFrameRate { get; set; } = -1;
 
         public static string streamingAssetsPath
@@ -238,19 +236,6 @@ namespace UnityEngine
                 string res = EngineHost.ResourcesFolder;
                 string parent = res == null ? AppContext.BaseDirectory : Path.GetDirectoryName(Path.GetFullPath(res).TrimEnd('/', '\\'));
                 return Path.Combine(parent, "StreamingAssets");
-            }
-        }
-
-        public static string persistentDataPath
-        {
-            get
-            {
-                if (s_PersistentDataPath == null)
-                {
-                    s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "unity-persistent-" + Environment.ProcessId);
-                    Directory.CreateDirectory(s_PersistentDataPath);
-                }
-                return s_PersistentDataPath;
             }
         }
 
@@ -270,11 +255,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             EngineHost.Log?.Invoke(message == null ? "Null" : message.ToString());
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
         }
 
         public static void LogWarning(object message)
@@ -309,10 +289,6 @@ namespace UnityEngine
         public static void DeleteAll()
         {
             s_Values.Clear();
-        }
-
-        public static void Save()
-        {
         }
 
         public static int GetInt(string key)
@@ -523,10 +499,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public virtual float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
