@@ -287,22 +287,6 @@ namespace UnityEngine
             public static implicit operator MinMaxGradient(Gradient gradient) { return new MinMaxGradient(gradient); }
         }
 
-        public struct MainModule
-        {
-            private readonly ParticleSystem m_System;
-
-            internal MainModule(ParticleSystem system)
-            {
-                m_System = system;
-            }
-
-            public MinMaxGradient startColor
-            {
-                get { return m_System.m_StartColor; }
-                set { m_System.m_StartColor = value; }
-            }
-        }
-
         public struct ColorOverLifetimeModule
         {
             private readonly ParticleSystem m_System;
@@ -325,13 +309,11 @@ namespace UnityEngine
             }
         }
 
-        private MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
         private bool m_ColorOverLifetimeEnabled;
         private MinMaxGradient m_ColorOverLifetime = new MinMaxGradient(Color.white);
         private bool m_Playing;
         private int m_PlayCount;
 
-        public MainModule main { get { return new MainModule(this); } }
         public ColorOverLifetimeModule colorOverLifetime { get { return new ColorOverLifetimeModule(this); } }
 
         public bool isPlaying { get { return m_Playing; } }
