@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Single-player level row from Data/level: the maps of its parts in play order, and whether
-/// passing it may award a lucky box. Part 1's map also supplies the player's side in every part.
+/// reaching it may award a lucky box (PveGameController reads the flag once the level before it
+/// is passed). Part 1's map also supplies the player's side in every part.
 /// </summary>
 public class Level
 {
@@ -39,7 +40,7 @@ public class Level
         }
     }
 
-    //通关后是否可以获得幸运宝箱
+    //通过上一关、到达本关时是否可以获得幸运宝箱
     private bool _luckybox;
     public bool luckybox
     {

@@ -125,6 +125,7 @@ public class PvpMenu : MonoBehaviour
 		SelectedGoldPanel.SetActive(false);
 		maskGo.SetActive(false);
 		matchPanel.SetActive(false);
+		matchBtn.onClick.AddListener(OnMatchBtnClick);
 		levelBtn.onClick.AddListener(OnLevelBtnClick);
 
 		startBtn.onClick.AddListener(OnStartButtonClick);
@@ -161,6 +162,7 @@ public class PvpMenu : MonoBehaviour
 		ChangeLabel();
 		OnChangeShake();
 		onAnimationStop();
+		ChangeMatchedClick();
 		ChangeLevelBtn();
 	}
 
@@ -301,6 +303,7 @@ public class PvpMenu : MonoBehaviour
 	/// </summary>
 	private void onLuckyBoxPanelClose()
 	{
+		frizbyCtrl = GameManager.instance.Ball.GetComponent<Frizbycontrol>();
 		if (frizbyCtrl != null)
 		{
 			frizbyCtrl.changeToNormalBall();

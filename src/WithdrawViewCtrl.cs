@@ -65,7 +65,7 @@ public class WithdrawViewCtrl : MonoBehaviour
     private void UpdateInfo()
     {
         txtNickname.text = UserInfoMgr.Instance.nickName;
-        if (UserInfoMgr.Instance.isVertify)
+        if (!UserInfoMgr.Instance.isVisitor)
         {
             txtBind.text = "已经绑定  <color=black>></color>";
         }

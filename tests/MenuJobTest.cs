@@ -15,6 +15,8 @@ public class MenuJobTest
         // A lucky box left unopened by an earlier session.
         PlayerPrefs.SetInt("un_open_lucky_box_num", 1);
         Play.BootAndLogin();
+        Assert.False(EngineHost.Click(Play.Obj("Canvas/PVPMenu/matchBtn")));
+        Assert.Equal("还有<color=#ffea00>4</color>关解锁", Play.Text("Canvas/PVPMenu/matchBtn/Image/lockTxt"));
         Play.Click("Canvas/PVPMenu/shake");
         Assert.Equal(2, PlayerPrefs.GetInt("SHAKE"));
         Assert.Equal(0, Play.Count("VibrateService: shortVibrate"));

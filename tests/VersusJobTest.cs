@@ -15,13 +15,15 @@ public class VersusJobTest
 
     private static void Scenario()
     {
+        // A saved game at level 5, where the front menu's match button unlocks.
+        PlayerPrefs.SetInt("Level", 5);
         Play.BootAndLogin();
         for (int i = 0; i < 3; i++)
         {
             Play.Click("Canvas/PVPMenu/di03/Image");
             Play.Wait(1f);
         }
-        Play.Click("Canvas/MainMenu/PVPObj/matchBtn");
+        Play.Click("Canvas/PVPMenu/matchBtn");
         Assert.True(EngineHost.Type(Play.Obj("Canvas/MainMenu/PVPObj/MatchPanel/Image/InputField"), "Ace"));
         Play.Click("Canvas/MainMenu/PVPObj/MatchPanel/StartBtn");
         Assert.Equal("600", Play.Text(Pick + "goldText"));

@@ -22,6 +22,11 @@ public class WechatJobTest
         Assert.False(UserInfoMgr.Instance.isVisitor);
         Assert.True(SdkManager.Instance.IsBinding);
         Assert.Equal(1, Play.Count("eventId: 880003"));
+        Play.Click("Canvas/PVPMenu/information/iconBtn");
+        Play.Wait(1f);
+        Play.Click("Canvas/ui_personalView(Clone)/mian_view/img_bg_2/btn_cash");
+        Play.Wait(1f);
+        Assert.StartsWith("已经绑定", Play.Text("Canvas/ui_personalView(Clone)/popup/ui_withdrawview(Clone)/info/btnBind/txtBind"));
         Play.NoExceptions();
     }
 }
