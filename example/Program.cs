@@ -9,10 +9,17 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        // What a phone and the game's server keep across starts: PlayerPrefs and the server's users.
+        string data = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        if (string.IsNullOrEmpty(data))
+        {
+            data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "stickman-disc");
+        }
+        EngineHost.PrefsFile = Path.Combine(data, "prefs.json");
         GameServer.Server server = null;
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_HOST_MAP")))
         {
-            server = GameServer.Server.Start(0);
+            server = GameServer.Server.Start(0, Path.Combine(data, "server-users.json"));
             Environment.SetEnvironmentVariable("UNITY_HOST_MAP", server.HostMap);
         }
         TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
@@ -44,6 +51,7 @@ public static class Program
                 Console.WriteLine("EXCEPTION: " + e.GetType().Name + ": " + e.Message);
             }
         }
+        EngineHost.Quit();
         server?.Dispose();
     }
 
@@ -124,14 +132,7 @@ public static class Program
         GameObject go = EngineHost.Find(path);
         if (go == null && byName)
         {
-            foreach (GameObject o in EngineHost.AllObjects())
-            {
-                if (o.name == path)
-                {
-                    go = o;
-                    break;
-                }
-            }
+            go = EngineHost.FindNamed(path);
         }
         if (go == null)
         {

@@ -1,23 +1,41 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class StartJobTest
 {
+    // PlayerPrefs kept across the two starts, as the device keeps them.
+    private static readonly string Prefs = Path.Combine(AppContext.BaseDirectory, "start-job-prefs.json");
+
     [Fact]
     public void InitSceneLoadsGameSceneAndSendsFirstOpenOnce()
     {
-        Isolated.Run(Scenario);
+        File.Delete(Prefs);
+        Isolated.Run(FirstStart);
+        Isolated.Run(SecondStart);
     }
 
-    private static void Scenario()
+    private static void FirstStart()
     {
+        EngineHost.PrefsFile = Prefs;
         Play.Boot();
         Assert.Null(EngineHost.Find("InitController"));
         Assert.True(Play.Active("Canvas/ui_loginview(Clone)"));
         Assert.Equal(1, Play.Count("sendCustomEvent " + EventType.FIRST_OPEN));
+        Play.Click("Canvas/ui_loginview(Clone)/btn_login");
+        Play.Wait(1f);
+        EngineHost.Quit();
+        Play.NoExceptions();
+    }
 
-        EngineHost.LoadScene("Init");
-        Assert.Equal(1, Play.Count("sendCustomEvent " + EventType.FIRST_OPEN));
+    // A returning player: no first-open stat, no login view.
+    private static void SecondStart()
+    {
+        EngineHost.PrefsFile = Prefs;
+        Play.Boot();
+        Assert.Equal(0, Play.Count("sendCustomEvent " + EventType.FIRST_OPEN));
+        Assert.Null(EngineHost.Find("Canvas/ui_loginview(Clone)"));
         Play.NoExceptions();
     }
 }

@@ -15,7 +15,8 @@ using NetEarnSDK;
 namespace GameServer
 {
     /// <summary>
-    /// One HTTP server on 127.0.0.1 that answers every host of HostMap. Users live in memory.
+    /// One HTTP server on 127.0.0.1 that answers every host of HostMap. Users live in memory and, when
+    /// started with a file, are read from it at the start and written to it after each request.
     /// Answers are HTTP 200 with {"code":0,"is_update":false,"data":{...}}, or a non-zero code
     /// (see src/Resources/Json/Errcode.json) and no data.
     /// </summary>
@@ -65,7 +66,14 @@ namespace GameServer
             public string HeadImgUrl;
             public string IdCard;
             public string RealName;
-            public readonly List<Row> History = new List<Row>();
+            public List<Row> History = new List<Row>();
+        }
+
+        private sealed class Saved
+        {
+            public long NextId;
+            public List<User> Users = new List<User>();
+            public Dictionary<string, long> Logins = new Dictionary<string, long>();
         }
 
         private sealed class Reply
@@ -89,6 +97,7 @@ namespace GameServer
         private readonly Dictionary<string, User> byToken = new Dictionary<string, User>();
         private readonly Dictionary<string, User> byLogin = new Dictionary<string, User>();
         private readonly HttpListener listener = new HttpListener();
+        private readonly string file;
         private long nextId = 10001;
 
         public int Port { get; private set; }
@@ -103,8 +112,10 @@ namespace GameServer
             }
         }
 
-        private Server(int port)
+        private Server(int port, string file)
         {
+            this.file = file;
+            Load();
             if (port == 0)
             {
                 // A free loopback port: the system picks one, then the listener takes it.
@@ -119,10 +130,10 @@ namespace GameServer
             Task.Run(AcceptLoop);
         }
 
-        /// <summary>Starts listening on 127.0.0.1:port; port 0 picks a free port.</summary>
-        public static Server Start(int port = 0)
+        /// <summary>Starts listening on 127.0.0.1:port; port 0 picks a free port. With a file, the users are kept in it.</summary>
+        public static Server Start(int port = 0, string file = null)
         {
-            return new Server(port);
+            return new Server(port, file);
         }
 
         public void Dispose()
@@ -154,6 +165,7 @@ namespace GameServer
                 MemoryStream body = new MemoryStream();
                 context.Request.InputStream.CopyTo(body);
                 Reply reply = Handle(context.Request.HttpMethod, context.Request.Url.AbsolutePath, context.Request.Headers["Authorization"], body.ToArray());
+                Save();
                 context.Response.StatusCode = reply.Status;
                 context.Response.ContentType = reply.ContentType;
                 context.Response.ContentLength64 = reply.Body.Length;
@@ -166,6 +178,52 @@ namespace GameServer
             finally
             {
                 context.Response.Close();
+            }
+        }
+
+        private static readonly JsonSerializerOptions fileOptions = new JsonSerializerOptions
+        {
+            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+            IncludeFields = true,
+            WriteIndented = true,
+        };
+
+        private void Load()
+        {
+            if (file == null || !File.Exists(file))
+            {
+                return;
+            }
+            Saved saved = JsonSerializer.Deserialize<Saved>(File.ReadAllText(file), fileOptions);
+            var byId = new Dictionary<long, User>();
+            foreach (User user in saved.Users)
+            {
+                byId[user.Id] = user;
+                byToken[user.Token] = user;
+            }
+            foreach (KeyValuePair<string, long> login in saved.Logins)
+            {
+                byLogin[login.Key] = byId[login.Value];
+            }
+            nextId = saved.NextId;
+        }
+
+        private void Save()
+        {
+            if (file == null)
+            {
+                return;
+            }
+            lock (gate)
+            {
+                var saved = new Saved { NextId = nextId };
+                saved.Users.AddRange(byToken.Values);
+                foreach (KeyValuePair<string, User> login in byLogin)
+                {
+                    saved.Logins[login.Key] = login.Value.Id;
+                }
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+                File.WriteAllText(file, JsonSerializer.Serialize(saved, fileOptions));
             }
         }
 

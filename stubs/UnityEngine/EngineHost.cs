@@ -50,6 +50,26 @@ namespace UnityEngine
             return null;
         }
 
+        // The file PlayerPrefs are read from now and saved to by PlayerPrefs.Save and Quit; null keeps them in memory only.
+        public static string PrefsFile
+        {
+            get { return PlayerPrefs.File; }
+            set { PlayerPrefs.File = value; }
+        }
+
+        // The app quits: every active object gets OnApplicationQuit, then PlayerPrefs are saved.
+        public static void Quit()
+        {
+            foreach (GameObject go in Runtime.AllSceneObjects())
+            {
+                if (go.activeInHierarchy)
+                {
+                    go.SendMessage("OnApplicationQuit");
+                }
+            }
+            PlayerPrefs.Save();
+        }
+
         public static void Reset()
         {
             Runtime.Reset();
@@ -102,7 +122,21 @@ namespace UnityEngine
 
         public static GameObject Find(string path)
         {
-            return path == null ? null : Runtime.FindPath(Runtime.RootTransforms(), path.TrimStart('/'), false)?.gameObject;
+            return path == null ? null : Runtime.FindPath(Runtime.RootTransforms(), path.TrimStart('/'), false, true)?.gameObject;
+        }
+
+        // The object of that name among all scene objects, in scene order; "name[n]" takes the n-th, from 0.
+        public static GameObject FindNamed(string name)
+        {
+            Runtime.SplitIndex(ref name, out int nth);
+            foreach (GameObject go in Runtime.AllSceneObjects())
+            {
+                if (go.name == name && nth-- <= 0)
+                {
+                    return go;
+                }
+            }
+            return null;
         }
 
         public static IEnumerable<GameObject> AllObjects()

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction) (no engine here): runtime listeners only.
+// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityAction) (no engine here): runtime listeners and the
+// persistent calls a scene sets (the inspector's), which run first and stay through RemoveAllListeners.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +12,7 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         private readonly List<Delegate> m_Listeners = new List<Delegate>();
+        private readonly List<KeyValuePair<Object, Action>> m_PersistentCalls = new List<KeyValuePair<Object, Action>>();
 
         public void RemoveAllListeners()
         {
@@ -34,6 +36,23 @@ namespace UnityEngine.Events
             }
         }
 
+        internal void AddPersistentCall(Object target, Action call)
+        {
+            m_PersistentCalls.Add(new KeyValuePair<Object, Action>(target, call));
+        }
+
+        // A call whose target is destroyed is skipped.
+        internal void InvokePersistentCalls()
+        {
+            foreach (KeyValuePair<Object, Action> call in m_PersistentCalls.ToArray())
+            {
+                if (!Object.IsNull(call.Key))
+                {
+                    call.Value();
+                }
+            }
+        }
+
         internal Delegate[] Snapshot()
         {
             return m_Listeners.ToArray();
@@ -47,6 +66,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistentCalls();
             foreach (Delegate d in Snapshot())
             {
                 ((UnityAction)d)();
@@ -61,6 +81,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistentCalls();
             foreach (Delegate d in Snapshot())
             {
                 ((UnityAction<T0>)d)(arg0);

@@ -170,17 +170,59 @@ namespace UnityEngine
                 FieldInfo f = t.GetField(member, AllDeclared);
                 if (f != null)
                 {
-                    f.SetValue(target, Parse(a.Value, f.FieldType, byPath));
+                    if (!AddPersistentCall(f.GetValue(target), a.Value, byPath))
+                    {
+                        f.SetValue(target, Parse(a.Value, f.FieldType, byPath));
+                    }
                     return;
                 }
                 PropertyInfo p = t.GetProperty(member, AllDeclared);
                 if (p != null && p.CanWrite)
                 {
-                    p.SetValue(target, Parse(a.Value, p.PropertyType, byPath));
+                    if (!AddPersistentCall(p.GetValue(target), a.Value, byPath))
+                    {
+                        p.SetValue(target, Parse(a.Value, p.PropertyType, byPath));
+                    }
                     return;
                 }
             }
             throw new MissingMemberException("no member " + member + " on " + target.GetType().Name);
+        }
+
+        // An event member takes a persistent call, as the inspector stores it: "path:Type.Method(argument)", where
+        // Type is GameObject or a component on the object at path, and the argument is one literal or none.
+        private static bool AddPersistentCall(object member, string value, Dictionary<string, GameObject> byPath)
+        {
+            Events.UnityEventBase unityEvent = member as Events.UnityEventBase;
+            if (unityEvent == null)
+            {
+                return false;
+            }
+            int colon = value.IndexOf(':');
+            int open = value.IndexOf('(', colon + 1);
+            int dot = value.LastIndexOf('.', open < 0 ? value.Length - 1 : open);
+            GameObject go;
+            if (colon <= 0 || open < 0 || dot < colon || !value.EndsWith(")") || !byPath.TryGetValue(value.Substring(0, colon).Trim('/'), out go))
+            {
+                throw new FormatException("expected path:Type.Method(argument) with a path defined in this file");
+            }
+            string typeName = value.Substring(colon + 1, dot - colon - 1);
+            string method = value.Substring(dot + 1, open - dot - 1);
+            string argument = value.Substring(open + 1, value.Length - open - 2).Trim();
+            Object target = typeName == "GameObject" ? (Object)go : go.GetComponent(ResolveType(typeName));
+            if (target is null)
+            {
+                throw new MissingMemberException("no " + typeName + " on " + go.m_Name);
+            }
+            int count = argument.Length == 0 ? 0 : 1;
+            MethodInfo m = Array.Find(target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public), x => x.Name == method && x.GetParameters().Length == count);
+            if (m == null)
+            {
+                throw new MissingMethodException(typeName, method);
+            }
+            object[] args = count == 0 ? null : new[] { Parse(argument, m.GetParameters()[0].ParameterType, byPath) };
+            unityEvent.AddPersistentCall(target, () => m.Invoke(target, args));
+            return true;
         }
 
         private static object Parse(string value, Type type, Dictionary<string, GameObject> byPath)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 namespace UnityEngine
@@ -280,21 +281,29 @@ namespace UnityEngine
             return list;
         }
 
-        internal static Transform FindPath(List<Transform> candidates, string path, bool activeOnly)
+        // With indexed (the host's look-ups), a step "name[n]" takes the n-th sibling of that name, from 0.
+        internal static Transform FindPath(List<Transform> candidates, string path, bool activeOnly, bool indexed = false)
         {
             string[] parts = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0)
             {
                 return null;
             }
-            return FindPath(candidates, parts, 0, activeOnly);
+            return FindPath(candidates, parts, 0, activeOnly, indexed);
         }
 
-        private static Transform FindPath(List<Transform> candidates, string[] parts, int index, bool activeOnly)
+        private static Transform FindPath(List<Transform> candidates, string[] parts, int index, bool activeOnly, bool indexed)
         {
+            string name = parts[index];
+            int nth = -1;
+            if (indexed)
+            {
+                SplitIndex(ref name, out nth);
+            }
+            int seen = 0;
             foreach (Transform t in candidates)
             {
-                if (t.m_GameObject.m_Name != parts[index] || t.m_Destroyed || (activeOnly && !t.m_GameObject.activeInHierarchy))
+                if (t.m_GameObject.m_Name != name || t.m_Destroyed || (activeOnly && !t.m_GameObject.activeInHierarchy) || (nth >= 0 && seen++ != nth))
                 {
                     continue;
                 }
@@ -302,13 +311,25 @@ namespace UnityEngine
                 {
                     return t;
                 }
-                Transform found = FindPath(t.m_Children, parts, index + 1, activeOnly);
-                if (!(found is null))
+                Transform found = FindPath(t.m_Children, parts, index + 1, activeOnly, indexed);
+                if (!(found is null) || nth >= 0)
                 {
                     return found;
                 }
             }
             return null;
+        }
+
+        // "name[n]" becomes name and n; any other name keeps n = -1.
+        internal static void SplitIndex(ref string name, out int nth)
+        {
+            nth = -1;
+            int open = name.LastIndexOf('[');
+            if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), NumberStyles.None, CultureInfo.InvariantCulture, out int n))
+            {
+                name = name.Substring(0, open);
+                nth = n;
+            }
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

@@ -272,9 +272,71 @@ namespace UnityEngine
         }
     }
 
+    // Kept in memory; with a file (EngineHost.PrefsFile), read from it at the start and written by Save, as the
+    // device keeps them across starts.
     public static class PlayerPrefs
     {
         private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+        private static string s_File;
+
+        private sealed class Saved
+        {
+            public Dictionary<string, int> ints = new Dictionary<string, int>();
+            public Dictionary<string, float> floats = new Dictionary<string, float>();
+            public Dictionary<string, string> strings = new Dictionary<string, string>();
+        }
+
+        internal static string File
+        {
+            get { return s_File; }
+            set
+            {
+                s_File = value;
+                s_Values.Clear();
+                if (value != null && System.IO.File.Exists(value))
+                {
+                    Saved saved = JsonConvert.DeserializeObject<Saved>(System.IO.File.ReadAllText(value));
+                    foreach (KeyValuePair<string, int> kv in saved.ints)
+                    {
+                        s_Values[kv.Key] = kv.Value;
+                    }
+                    foreach (KeyValuePair<string, float> kv in saved.floats)
+                    {
+                        s_Values[kv.Key] = kv.Value;
+                    }
+                    foreach (KeyValuePair<string, string> kv in saved.strings)
+                    {
+                        s_Values[kv.Key] = kv.Value;
+                    }
+                }
+            }
+        }
+
+        public static void Save()
+        {
+            if (s_File == null)
+            {
+                return;
+            }
+            Saved saved = new Saved();
+            foreach (KeyValuePair<string, object> kv in s_Values)
+            {
+                if (kv.Value is int)
+                {
+                    saved.ints[kv.Key] = (int)kv.Value;
+                }
+                else if (kv.Value is float)
+                {
+                    saved.floats[kv.Key] = (float)kv.Value;
+                }
+                else
+                {
+                    saved.strings[kv.Key] = (string)kv.Value;
+                }
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(s_File)));
+            System.IO.File.WriteAllText(s_File, JsonConvert.SerializeObject(saved, Formatting.Indented));
+        }
 
         public static bool HasKey(string key)
         {
