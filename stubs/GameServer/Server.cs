@@ -46,6 +46,7 @@ namespace GameServer
         private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions
         {
             Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+            IncludeFields = true,
         };
 
         private sealed class Row
@@ -181,20 +182,13 @@ namespace GameServer
             }
         }
 
-        private static readonly JsonSerializerOptions fileOptions = new JsonSerializerOptions
-        {
-            Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
-            IncludeFields = true,
-            WriteIndented = true,
-        };
-
         private void Load()
         {
             if (file == null || !File.Exists(file))
             {
                 return;
             }
-            Saved saved = JsonSerializer.Deserialize<Saved>(File.ReadAllText(file), fileOptions);
+            Saved saved = JsonSerializer.Deserialize<Saved>(File.ReadAllText(file), jsonOptions);
             var byId = new Dictionary<long, User>();
             foreach (User user in saved.Users)
             {
@@ -223,7 +217,7 @@ namespace GameServer
                     saved.Logins[login.Key] = login.Value.Id;
                 }
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
-                File.WriteAllText(file, JsonSerializer.Serialize(saved, fileOptions));
+                File.WriteAllText(file, JsonSerializer.Serialize(saved, jsonOptions));
             }
         }
 

@@ -170,10 +170,7 @@ namespace UnityEngine
                 FieldInfo f = t.GetField(member, AllDeclared);
                 if (f != null)
                 {
-                    if (!AddPersistentCall(f.GetValue(target), a.Value, byPath))
-                    {
-                        f.SetValue(target, Parse(a.Value, f.FieldType, byPath));
-                    }
+                    f.SetValue(target, Parse(a.Value, f.FieldType, byPath));
                     return;
                 }
                 PropertyInfo p = t.GetProperty(member, AllDeclared);
@@ -189,7 +186,7 @@ namespace UnityEngine
             throw new MissingMemberException("no member " + member + " on " + target.GetType().Name);
         }
 
-        // An event member takes a persistent call, as the inspector stores it: "path:Type.Method(argument)", where
+        // An event property (a Button's onClick) takes a persistent call, as the inspector stores it: "path:Type.Method(argument)", where
         // Type is GameObject or a component on the object at path, and the argument is one literal or none.
         private static bool AddPersistentCall(object member, string value, Dictionary<string, GameObject> byPath)
         {

@@ -296,19 +296,18 @@ namespace UnityEngine
                 if (value != null && System.IO.File.Exists(value))
                 {
                     Saved saved = JsonConvert.DeserializeObject<Saved>(System.IO.File.ReadAllText(value));
-                    foreach (KeyValuePair<string, int> kv in saved.ints)
-                    {
-                        s_Values[kv.Key] = kv.Value;
-                    }
-                    foreach (KeyValuePair<string, float> kv in saved.floats)
-                    {
-                        s_Values[kv.Key] = kv.Value;
-                    }
-                    foreach (KeyValuePair<string, string> kv in saved.strings)
-                    {
-                        s_Values[kv.Key] = kv.Value;
-                    }
+                    Put(saved.ints);
+                    Put(saved.floats);
+                    Put(saved.strings);
                 }
+            }
+        }
+
+        private static void Put<T>(Dictionary<string, T> values)
+        {
+            foreach (KeyValuePair<string, T> kv in values)
+            {
+                s_Values[kv.Key] = kv.Value;
             }
         }
 
