@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shown when the player lacks coins for a match; the buttons close it, leave the match flow or log
-/// the ad choice.
+/// Shown when the player lacks coins for a match; the buttons close it, leave the match flow or play
+/// a reward video for coins.
 /// </summary>
 public class GoldTipsPanel : MonoBehaviour
 {
@@ -61,13 +61,18 @@ public class GoldTipsPanel : MonoBehaviour
     {
         //埋点
         Common.StatUtil.onEvent(EventType.LACKCOINUI_AD_BTN);
+        if (SdkManager.Instance.CheckAdLoaded(Global.AD_REWARD_GET_COIN))
+        {
+            SdkManager.closedCallback = new SdkManager.HippoAdClosedCallback(onRewardCallBack);
+            SdkManager.Instance.ShowRewardVideoAds(true);
+        }
     }
 
     /// <summary>
     /// Adds 100 coins through SetPlayerCoin, which takes a signed amount (the match panel passes a
     /// negative cost), then refreshes the stake panel's coin text.
     /// </summary>
-    void onRewardCallBack(string adType, string id)
+    void onRewardCallBack()
     {
         Ad.InterstitialAdDisplayConditions.getInstanace().InterstitialDisplayed();
         int gold = 100;

@@ -184,9 +184,14 @@ public class PvpFinishPanel : MonoBehaviour
 
     private void OnGetCashBtnClick()
     {
+        if (SdkManager.Instance.CheckAdLoaded(Global.AD_REWARD_GET_COIN))
+        {
+            SdkManager.closedCallback = new SdkManager.HippoAdClosedCallback(onRewardCallBack);
+            SdkManager.Instance.ShowRewardVideoAds(true);
+        }
     }
 
-    void onRewardCallBack(string adType, string id)
+    void onRewardCallBack()
     {
         InterstitialAdDisplayConditions.getInstanace().InterstitialDisplayed();
         // Each call adds a fixed 100 coins through SetPlayerCoin.

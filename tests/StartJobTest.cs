@@ -7,6 +7,7 @@ public class StartJobTest
 {
     // PlayerPrefs kept across the two starts, as the device keeps them.
     private static readonly string Prefs = Path.Combine(AppContext.BaseDirectory, "start-job-prefs.json");
+    private const string Bind = "Canvas/ui_personalView(Clone)/popup/ui_withdrawview(Clone)/info/btnBind";
 
     [Fact]
     public void InitSceneLoadsGameSceneAndSendsFirstOpenOnce()
@@ -29,13 +30,21 @@ public class StartJobTest
         Play.NoExceptions();
     }
 
-    // A returning player: no first-open stat, no login view.
+    // A returning visitor: no first-open stat, no login view, still shown unbound until a WeChat bind.
     private static void SecondStart()
     {
         EngineHost.PrefsFile = Prefs;
         Play.Boot();
         Assert.Equal(0, Play.Count("sendCustomEvent " + EventType.FIRST_OPEN));
         Assert.Null(EngineHost.Find("Canvas/ui_loginview(Clone)"));
+        Play.Click("Canvas/PVPMenu/information/iconBtn");
+        Play.Wait(1f);
+        Play.Click("Canvas/ui_personalView(Clone)/mian_view/img_bg_2/btn_cash");
+        Play.Wait(1f);
+        Assert.StartsWith("尚未绑定", Play.Text(Bind + "/txtBind"));
+        Play.Click(Bind);
+        Play.Wait(1f);
+        Assert.StartsWith("已经绑定", Play.Text(Bind + "/txtBind"));
         Play.NoExceptions();
     }
 }

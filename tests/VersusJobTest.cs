@@ -35,6 +35,11 @@ public class VersusJobTest
         Assert.True(Play.Active("Canvas/GoldTipsPanel"));
         Assert.False(Play.Active("Canvas/MatchingPvpPanel"));
         Play.Click("Canvas/GoldTipsPanel/CloseBtn");
+        Play.Click(Pick + "enterBtn");
+        int videos = Play.Count("showRewardVideoAds");
+        Play.Click("Canvas/GoldTipsPanel/lookBtn");
+        Assert.Equal(videos + 1, Play.Count("showRewardVideoAds"));
+        Assert.False(Play.Active("Canvas/GoldTipsPanel"));
         Play.Click(Pick + "LeftBtn");
         Play.Click(Pick + "enterBtn");
         Assert.True(Play.Active("Canvas/MatchingPvpPanel"));
@@ -46,6 +51,9 @@ public class VersusJobTest
         Assert.Equal("+20", Play.Text(Finish + "Win/CupLbl"));
         Assert.Equal(600 + 2 * 500, PlayerPrefs.GetInt("PlayerCoin"));
         Assert.Equal(1 + 2 * 20, PlayerPrefs.GetInt("PlayerCup"));
+        Play.Click(Finish + "GetCashBtn");
+        Assert.Equal(videos + 2, Play.Count("showRewardVideoAds"));
+        Assert.Equal(1, Play.Count("eventId: " + EventType.SETTLEUI_GETCOIN_BTN));
 
         Play.Click(Finish + "ReturnBtn");
         Assert.True(Play.Active("Canvas/MatchingPvpPanel"));

@@ -86,16 +86,22 @@ namespace NetEarnSDK {
             }
         }
 
-        public bool _isVisitor = false;
         public bool isVisitor
         {
             get
             {
-                return _isVisitor;
+                if(PlayerPrefs.GetInt("isVisitor") != 1)
+                {
+                    return false;
+                }
+                else
+                {
+                    return true;
+                }
             }
             set
             {
-                _isVisitor = value;
+                PlayerPrefs.SetInt("isVisitor", value ? 1 : 0);
                 onVisitorChange.Invoke(value);
             }
         }
