@@ -276,6 +276,7 @@ public class PVPAIController : ManController
                 reCalAimingContCount = 0;
                 changeState(AIState.Throwing);
                 Invoke("OnThrowed", ShootThinkTime);
+                return;
             }
         }
         // Reached only after a recalculation, so the AI walks to the new nextPos before aiming

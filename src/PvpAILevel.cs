@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -142,9 +143,8 @@ public class PvpAILevel {
     private PvpAILevel() { }
 
     /// <summary>
-    /// An unknown id falls back to a random level, but that random value is used as an id between 0
-    /// and Count minus 1. With ids 1 to 3, a pick of 0 throws KeyNotFoundException. Throws
-    /// NullReferenceException before initByConf.
+    /// An unknown id falls back to a random configured level, picked by position among the ids.
+    /// Throws NullReferenceException before initByConf.
     /// </summary>
     public static PvpAILevel getAILevelConf(int aiLevelId)
     {
@@ -153,7 +153,7 @@ public class PvpAILevel {
             return levelsInfo[aiLevelId];
         }
         int tmp = Random.Range(0, levelsInfo.Count);
-        return levelsInfo[tmp];
+        return levelsInfo[new List<int>(levelsInfo.Keys)[tmp]];
     }
 
     private static List<string> levelConfHeader = new List<string>();
@@ -186,19 +186,18 @@ public class PvpAILevel {
     }
 
     /// <summary>
-    /// float.Parse follows the current culture, so a locale using a comma as the decimal separator
-    /// reads these values differently.
+    /// The table writes decimals with a point, so they are read the same in every locale.
     /// </summary>
     private static void parseLevelData(PvpAILevel l, Dictionary<string, string> levelData)
     {
         l.Id = int.Parse(levelData["id"]);
-        l.RunSpeed = float.Parse(levelData["runSpeed"]);
-        l.RunSpeedRangeDelta = float.Parse(levelData["runSpeedRangeDelta"]);
-        l.DefendThinkTime = float.Parse(levelData["defendThinkTime"]);
-        l.DefendThinkRangeDelta = float.Parse(levelData["defendThinkRangeDelta"]);
-        l.AdjustThinkTime = float.Parse(levelData["adjustThinkTime"]);
-        l.AdjustThinkRangeDelta = float.Parse(levelData["adjustThinkRangeDelta"]);
-        l.ShootThinkTime = float.Parse(levelData["shootThinkTime"]);
-        l.ShootThinkRangeDelta = float.Parse(levelData["shootThinkRangeDelta"]);
+        l.RunSpeed = float.Parse(levelData["runSpeed"], CultureInfo.InvariantCulture);
+        l.RunSpeedRangeDelta = float.Parse(levelData["runSpeedRangeDelta"], CultureInfo.InvariantCulture);
+        l.DefendThinkTime = float.Parse(levelData["defendThinkTime"], CultureInfo.InvariantCulture);
+        l.DefendThinkRangeDelta = float.Parse(levelData["defendThinkRangeDelta"], CultureInfo.InvariantCulture);
+        l.AdjustThinkTime = float.Parse(levelData["adjustThinkTime"], CultureInfo.InvariantCulture);
+        l.AdjustThinkRangeDelta = float.Parse(levelData["adjustThinkRangeDelta"], CultureInfo.InvariantCulture);
+        l.ShootThinkTime = float.Parse(levelData["shootThinkTime"], CultureInfo.InvariantCulture);
+        l.ShootThinkRangeDelta = float.Parse(levelData["shootThinkRangeDelta"], CultureInfo.InvariantCulture);
     }
 }

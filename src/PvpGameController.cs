@@ -181,7 +181,11 @@ public class PvpGameController : MonoBehaviour
     private void TimeOut()
     {
         // 超时
-        if (_roundMax - GameManager.instance.Round == 0 && GameManager.instance.SelfScore == GameManager.instance.AiScore)
+        // This round counts by blocks left: roundGain is 1 when the player has more, -1 when the AI
+        // has more, 0 when level. A time-out at or past the last round with level scores after it
+        // is a draw.
+        int roundGain = Math.Sign(_selfBlockCount - _enemyBlockCount);
+        if (_roundMax - GameManager.instance.Round <= 0 && GameManager.instance.SelfScore + roundGain == GameManager.instance.AiScore)
         {
             UserInfo.getInstance().LoseName = String.Empty;
             UserInfo.getInstance().WinName = String.Empty;
@@ -190,14 +194,15 @@ public class PvpGameController : MonoBehaviour
             return;
         }
 
-        // A side wins early once its lead exceeds the rounds remaining. Example: round 3 of 5 with
-        // a score of 3-0 gives a lead of 3, which is more than 2 rounds left.
-        if (GameManager.instance.SelfScore - GameManager.instance.AiScore > _roundMax - GameManager.instance.Round)
+        // A side wins once its lead, with this round counted, exceeds the rounds left after it.
+        // Example: round 4 of 5 at 2-0 with a level or won round gives a lead of 2 or 3, more than
+        // 1 round left; a lost round gives 2-1 and the match goes on.
+        if (GameManager.instance.SelfScore - GameManager.instance.AiScore + roundGain > _roundMax - GameManager.instance.Round)
         {
             OnSelfWin();
             return;
         }
-        if (GameManager.instance.AiScore - GameManager.instance.SelfScore > _roundMax - GameManager.instance.Round)
+        if (GameManager.instance.AiScore - GameManager.instance.SelfScore - roundGain > _roundMax - GameManager.instance.Round)
         {
             OnLose();
             return;
@@ -276,9 +281,10 @@ public class PvpGameController : MonoBehaviour
     }
 
     /// <summary>
-    /// This runs per physics step, so UpdateOnStart's Time.deltaTime returns the fixed timestep.
+    /// This runs once per rendered frame, so the one-frame press and release reads in
+    /// UpdateOnStart see each release exactly once.
     /// </summary>
-    private void FixedUpdate()
+    private void Update()
     {
         if (_gameType == GameType.start)
         {
@@ -710,14 +716,16 @@ public class PvpGameController : MonoBehaviour
     private void GameResult()
     {
         //在前端计算，只要一边方块数为0就结束游戏
-        if (_enemyBlockCount <= 0)
+        // Only the block that brings a count to 0 ends the round; blocks knocked down with it
+        // take the count below 0 and schedule nothing more.
+        if (_enemyBlockCount == 0)
         {
             _ball.gameObject.SetActive(false);
             GameManager.instance.RoundResult = 1;
             Invoke("OnSucc", 1);
             return;
         }
-        if (_selfBlockCount <= 0)
+        if (_selfBlockCount == 0)
         {
             _ball.gameObject.SetActive(false);
             GameManager.instance.RoundResult = 2;

@@ -537,7 +537,19 @@ public class PvpMenu : MonoBehaviour
 	private void PlayShock()
 	{
 		// Goes through the Android Java bridge to the app's vibrate service.
-		var jo = new AndroidJavaClass("com.prinotec.util.VibrateService");
-		jo.CallStatic("shortVibrate");
+		using (var jo = new AndroidJavaClass("com.prinotec.util.VibrateService"))
+		{
+			jo.CallStatic("shortVibrate");
+		}
+	}
+
+	/// <summary>
+	/// Unbinds the three handlers that Awake binds.
+	/// </summary>
+	private void OnDestroy()
+	{
+		EventDrivenSystem.unbind(EventDrivenSystem.Type.SELECTED_LEVEL, OnLevelBtnClick);
+		EventDrivenSystem.unbind(EventDrivenSystem.Type.UPDATE_GOLD, ChangeLabel);
+		EventDrivenSystem.unbind(EventDrivenSystem.Type.PASS_ALL_LEVEL, ChangeLevelBtn);
 	}
 }

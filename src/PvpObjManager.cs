@@ -237,4 +237,13 @@ public class PvpObjManager : MonoBehaviour {
         SelectedGoldPanel.SetActive(true);
     }
 
+    /// <summary>
+    /// Unbinds the three handlers that Awake binds.
+    /// </summary>
+    private void OnDestroy()
+    {
+        EventDrivenSystem.unbind(EventDrivenSystem.Type.SELECTED_LEVEL, OnLevelBtnClick);
+        EventDrivenSystem.unbind(EventDrivenSystem.Type.UPDATE_COIN_CUP, OnUpdateGoldAndCup);
+        EventDrivenSystem.unbind(EventDrivenSystem.Type.PASS_ALL_LEVEL, OnBackBtnClick2);
+    }
 }

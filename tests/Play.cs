@@ -86,8 +86,9 @@ public static class Play
         EngineHost.MousePress(100, 100);
         Wait(0.1f);
         EngineHost.MouseRelease();
-        // One frame with a physics step, where the versus controller reads the release.
-        EngineHost.Frame(0.02f);
+        // One rendered frame (1/60 s) reads the release, whether a physics step falls in it or not
+        // (at 50 steps a second, one frame in six has none).
+        EngineHost.Frame();
     }
 
     public static int Break(string tag, int count)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using NetEarnSDK;
 using UnityEngine;
 using Xunit;
@@ -57,6 +58,24 @@ public class VersusRulesTest
         Assert.Equal(cups, UserInfo.getInstance().PlayerCup);
         Assert.Equal("+" + fee, Play.Text(Finish + "Win/GoldLbl"));
         Assert.Equal("+" + fee, Play.Text(Finish + "Lose/GoldLbl"));
+
+        // A one-round lead into the last round, which the AI takes on blocks left: a draw.
+        int coins = PlayerPrefs.GetInt("PlayerCoin");
+        Play.Wait(3f);
+        Play.Click(Finish + "ReturnBtn");
+        Play.Wait(8f);
+        Play.HoldDisc();
+        Play.Throw();
+        Assert.Equal(1, Play.Break("EnemyCup", 1));
+        for (int round = 2; round <= 5; round++)
+        {
+            TimeOut("1", "0", round);
+        }
+        AiBreaksOne();
+        Play.Wait(GameManager.instance.Second + 3f);
+        Assert.True(Play.Active("Canvas/PvpFinishPanel"));
+        Assert.Equal(coins, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(cups, UserInfo.getInstance().PlayerCup);
         Play.NoExceptions();
     }
 
@@ -82,6 +101,32 @@ public class VersusRulesTest
             Play.Wait(0.1f);
         }
         Assert.Equal(1, Play.Break("PlayerCup", 1));
+    }
+
+    [Fact]
+    public void AiLevelsReadInAnyLocaleAndAnUnknownLevelFallsBackToAConfiguredOne()
+    {
+        Isolated.Run(AiLevels);
+    }
+
+    private static void AiLevels()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            PvpAILevel.initByConf();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal(0.02f, PvpAILevel.getAILevelConf(1).RunSpeed);
+        Assert.Equal(0.3f, PvpAILevel.getAILevelConf(3).ShootThinkTime);
+        for (int i = 0; i < 30; i++)
+        {
+            Assert.InRange(PvpAILevel.getAILevelConf(0).Id, 1, 3);
+        }
     }
 
     [Fact]
