@@ -181,6 +181,10 @@ public class PvpGameController : MonoBehaviour
     private void TimeOut()
     {
         // 超时
+        // A round won on blocks in the clock's last second is counted here, so its pending result
+        // is dropped.
+        CancelInvoke("OnSucc");
+        CancelInvoke("OnFail");
         // This round counts by blocks left: roundGain is 1 when the player has more, -1 when the AI
         // has more, 0 when level. A time-out at or past the last round with level scores after it
         // is a draw.

@@ -59,15 +59,24 @@ public class VersusRulesTest
         Assert.Equal("+" + fee, Play.Text(Finish + "Win/GoldLbl"));
         Assert.Equal("+" + fee, Play.Text(Finish + "Lose/GoldLbl"));
 
-        // A one-round lead into the last round, which the AI takes on blocks left: a draw.
+        // Third match: a one-round lead into the last round, which the AI takes on blocks left, is a draw.
         int coins = PlayerPrefs.GetInt("PlayerCoin");
         Play.Wait(3f);
         Play.Click(Finish + "ReturnBtn");
         Play.Wait(8f);
         Play.HoldDisc();
         Play.Throw();
-        Assert.Equal(1, Play.Break("EnemyCup", 1));
-        for (int round = 2; round <= 5; round++)
+        // Round 1: the last block falls half a second before the clock runs out; it counts once.
+        while (GameManager.instance.Second > 1)
+        {
+            Play.Wait(0.1f);
+        }
+        Play.Wait(0.5f);
+        Play.Break("EnemyCup", 99);
+        Play.Wait(3f);
+        Assert.Equal("1", Play.Text(Round + "Self/ScoreLbl"));
+        Assert.Equal(2, GameManager.instance.Round);
+        for (int round = 3; round <= 5; round++)
         {
             TimeOut("1", "0", round);
         }
