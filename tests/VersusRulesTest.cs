@@ -59,7 +59,8 @@ public class VersusRulesTest
         Assert.Equal("+" + fee, Play.Text(Finish + "Win/GoldLbl"));
         Assert.Equal("+" + fee, Play.Text(Finish + "Lose/GoldLbl"));
 
-        // Third match: a one-round lead into the last round, which the AI takes on blocks left, is a draw.
+        // Third match: a one-round lead into the last round, which the AI takes on blocks left,
+        // is a draw.
         int coins = PlayerPrefs.GetInt("PlayerCoin");
         Play.Wait(3f);
         Play.Click(Finish + "ReturnBtn");
