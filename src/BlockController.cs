@@ -132,7 +132,6 @@ public class BlockController : MonoBehaviour
                     rotaSecond = 0;
                     UpdateRunTypeIdx();
                 }
-                RotataBlock();
                 break;
             case BlockRunType.UpDownState://等方块运动到规定位置后执行下一个动作
                 if(isUp && upPosY - transform.localPosition.y < 0.05f)

@@ -144,7 +144,7 @@ public class BlockInfo :  MonoBehaviour {
             exploded.parent = transform;
             exploded.localPosition = new Vector3(0.01f, 0.15f, 0.01f);
             exploded.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-            exploded.localRotation = new Quaternion(0, 0, 0, 0);
+            exploded.localRotation = Quaternion.identity;
         }
     }
 }

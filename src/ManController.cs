@@ -94,7 +94,7 @@ public class ManController : MonoBehaviour {
         lookAtPos = new Vector3(Mathf.Clamp(lookAtPos.x, -MaxX * 2, MaxX * 2), lookAtPos.y, lookAtPos.z);
         arrow.position = transform.position;
         arrow.LookAt(lookAtPos);
-        arrow.localRotation = new Quaternion(0, 0, 0, 0);
+        arrow.localRotation = Quaternion.Euler(0, arrow.localEulerAngles.y, 0);
     }
 
     public virtual void extendRightArm() {

@@ -160,10 +160,10 @@ public class Map {
 
         var id = m._mapId;
         // A CSV id without a JSON layout borrows a random one. Random.Range with ints excludes the
-        // upper bound, so with 5 layouts it picks 1 to 4; this assumes layout ids run from 1
-        // upward with no gaps.
+        // upper bound, hence the + 1: with 5 layouts it picks 1 to 5; this assumes layout ids run
+        // from 1 upward with no gaps.
         if (!mapDataByID.ContainsKey(m._mapId)) {
-            id = Random.Range(1, mapDataByID.Keys.Count);
+            id = Random.Range(1, mapDataByID.Keys.Count + 1);
         }
         var map = mapDataByID[id];
 

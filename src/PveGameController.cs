@@ -263,12 +263,12 @@ public class PveGameController : MonoBehaviour
 
     public IEnumerator ReInitGame()
     {
-        // Yielding here does not stop the coroutine. Re-initialisation still continues after the
-        // notification.
+        // Past the last level there is no level to build: the notification returns to the menu and
+        // re-initialisation stops here.
         if (levelDesignNo > Global.MAX_LEVEL)
         {
             EventDrivenSystem.notify(EventDrivenSystem.Type.PASS_ALL_LEVEL);
-            yield return null;
+            yield break;
         }
         GameManager.instance.Guc_Curr = GameManager.instance.Guc_Init;
         GameManager.instance.isEnd = false;
@@ -319,6 +319,7 @@ public class PveGameController : MonoBehaviour
     private void InitGame()
     {
         int level = PlayerPrefs.GetInt("Level");
+        discRigidbody = ball.GetComponent<Rigidbody>();
         // Past the last level, no level data is loaded and the rest of setup is skipped.
         if (level > Global.MAX_LEVEL)
         {
@@ -332,8 +333,6 @@ public class PveGameController : MonoBehaviour
         throwCount = 0;
 
         InitUI();
-
-        discRigidbody = ball.GetComponent<Rigidbody>();
 
         playerCtrl.UpdateArrow(ball.transform.position);
 
@@ -863,7 +862,7 @@ public class PveGameController : MonoBehaviour
         var aBlockInfo = outPortalList[doorIndex];
         ball.gameObject.SetActive(true);
         ball.transform.position = aBlockInfo.transform.position;
-        ball.transform.rotation = new Quaternion(0, 0, 0, 0);
+        ball.transform.rotation = Quaternion.identity;
         frizbyCtrl.addForceForRun(aBlockInfo.transform.forward);
         // Exit colliders are disabled for 0.5 seconds so the disc leaving a door does not re-enter
         // the portal immediately.
@@ -1134,8 +1133,7 @@ public class PveGameController : MonoBehaviour
         levelTab.SetActive(true);
         // Reviving re-initialises the same part. The enemy's broken blocks are cleared first, so
         // the player's blocks come back.
-        gameState = GameState.After_Start;
-        StartCoroutine(ReInitGame());
+        StartCoroutine(refresh(GameState.After_Start));
     }
 
     public void NoThanks()

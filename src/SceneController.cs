@@ -479,6 +479,7 @@ public class SceneController : MonoBehaviour
                     questPointGo = new GameObject();
                     questPointGo.transform.parent = levelDesign.transform;
                     questPointGo.name = "GroupId_" + b.blockRunningData.groupId;
+                    otherObjs.Add(questPointGo);
                     questPointGo.transform.position = new Vector3(b.blockRunningData.rotatePoint.x, levelDesign.transform.localPosition.y, b.blockRunningData.rotatePoint.z);
                     BlockController bc = questPointGo.AddComponent<BlockController>();
                     bc.InitBlock(b.blockRunningData);
@@ -651,9 +652,8 @@ public class SceneController : MonoBehaviour
     {
         BlockInfo blockInfo = null;
         BlockController bc = null;
-        // Clearing the list here means an earlier pending EnableBlockCtrl will only re-enable
-        // controllers added in this call.
-        enableBlockCtrls.Clear();
+        // The list keeps controllers paused by earlier calls until EnableBlockCtrl re-enables and
+        // clears them.
         for (int i = 0; i < enemyBlocks.Count; i++)
         {
             blockInfo = enemyBlocks[i];
@@ -703,6 +703,7 @@ public class SceneController : MonoBehaviour
         {
             enableBlockCtrls[i].enabled = true;
         }
+        enableBlockCtrls.Clear();
     }
 
 

@@ -81,9 +81,9 @@ public class Frizbycontrol : MonoBehaviour
             }
 		}
 
-        // Zeroes the X, Z and W parts and keeps only the Y part of the quaternion, so the disc
-        // stays flat whatever the physics does to it.
-        transform.rotation = new Quaternion(0f, transform.rotation.y, 0f, 0f);
+        // Keeps only the turn about Y (the heading), so the disc stays flat whatever the physics
+        // does to it.
+        transform.rotation = Quaternion.Euler(0f, transform.eulerAngles.y, 0f);
 	}
 
 	void Update ()
@@ -144,6 +144,7 @@ public class Frizbycontrol : MonoBehaviour
             GameManager.instance.onPlayerCatch();
             isRunning = false;
             hadCollisonCount = 0;
+            colCount = 0;
             doorColCount = 0;
             wallColCount = 0;
         }

@@ -39,4 +39,37 @@ public class PveRulesTest
         Assert.Equal(1, Play.Count(EventType.FAILED_PASS + "2_2 {\"throwCount\":\"1\"}"));
         Play.NoExceptions();
     }
+
+    [Fact]
+    public void BlocksTurnByTheirSetAngleAndMoveAgainAfterLoweringsCloseTogether()
+    {
+        Isolated.Run(BlocksScenario);
+    }
+
+    private static void BlocksScenario()
+    {
+        // Level 6 opens with a block that rises and falls and one that turns at 45 degrees a second.
+        PlayerPrefs.SetInt("Level", 6);
+        PlayerPrefs.SetInt("PartNo", 1);
+        Play.EnterLevel();
+        Transform rising = Play.Tagged("EnemyCup").Find(b => b.name == "EnemyBlock0").transform;
+        Transform turning = Play.Tagged("EnemyCup").Find(b => b.name == "EnemyBlock1").transform;
+        Play.Wait(1.5f);
+        float angle = turning.eulerAngles.y;
+        Play.Wait(1f);
+        Assert.InRange(turning.eulerAngles.y - angle, 44f, 46f);
+
+        // Two lowerings within a second pause the rising block; it rises again afterwards.
+        Assert.Equal(BlockRunType.UpDownState, rising.GetComponent<BlockController>().RunType);
+        SceneController.Instance.OnBlockCollider(rising.position);
+        SceneController.Instance.OnBlockCollider(turning.position);
+        float highest = 0f;
+        for (int i = 0; i < 40; i++)
+        {
+            Play.Wait(0.1f);
+            highest = System.Math.Max(highest, rising.localPosition.y);
+        }
+        Assert.True(highest > 0.05f, "the rising block stayed down");
+        Play.NoExceptions();
+    }
 }
