@@ -59,10 +59,11 @@ public class PveRulesTest
         Play.Wait(1f);
         Assert.InRange(turning.eulerAngles.y - angle, 44f, 46f);
 
-        // Two lowerings within a second pause the rising block; it rises again afterwards.
+        // Two lowerings within a second pause the rising block for a second; then it rises again.
         Assert.Equal(BlockRunType.UpDownState, rising.GetComponent<BlockController>().RunType);
         SceneController.Instance.OnBlockCollider(rising.position);
         SceneController.Instance.OnBlockCollider(turning.position);
+        Play.Wait(1f);
         float highest = 0f;
         for (int i = 0; i < 40; i++)
         {
