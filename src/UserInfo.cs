@@ -239,9 +239,8 @@ public class UserInfo
     /// <param name="value"></param>
     public void SetPlayerCoin(int value)
     {
-        // Reads the balance from UserInfoMgr but writes to a separate PlayerPrefs key, so the sum
-        // is based on the manager's value, not on the stored key.
-        PlayerPrefs.SetInt("PlayerCoin", PlayerCoin + value);
+        // Writes the sum back to UserInfoMgr's coin, where PlayerCoin reads it.
+        UserInfoMgr.Instance.coin = (PlayerCoin + value).ToString();
     }
 
     /// <summary>

@@ -28,7 +28,7 @@ public class LevelJobTest
         Play.ClearPart();
         Assert.Equal(4, PlayerPrefs.GetInt("Level"));
         Assert.Equal(1, PlayerPrefs.GetInt("PartNo"));
-        Assert.Equal(150, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(150, UserInfo.getInstance().PlayerCoin);
         Assert.True(Play.Active("Canvas/Win"));
         Assert.False(Play.Active("Canvas/LevelTab"));
         Play.NoExceptions();

@@ -25,7 +25,7 @@ public class MenuJobTest
         Assert.Equal(1, Play.Count("VibrateService: shortVibrate"));
 
         Play.Click("Canvas/PVPMenu/di03/Image");
-        Assert.Equal(100, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(100, UserInfo.getInstance().PlayerCoin);
         Play.Wait(1f);
         Assert.Equal("200", UserInfoMgr.Instance.coin);
         Assert.Equal("200", Play.Text("Canvas/PVPMenu/goldText"));
@@ -38,7 +38,7 @@ public class MenuJobTest
         Assert.NotEqual(ball, PlayerPrefs.GetInt("curr_ball_id"));
         Assert.Equal(0, PlayerPrefs.GetInt("un_open_lucky_box_num"));
         Assert.False(Play.Active("Canvas/PVPMenu/di00/Image_0"));
-        Assert.Equal(100, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(200, UserInfo.getInstance().PlayerCoin);
         Assert.Equal(1, Play.Count("eventId: " + EventType.MAIN_LUCKYBOX_AD));
         Play.NoExceptions();
     }

@@ -30,7 +30,7 @@ public class PveRulesTest
         Play.ClearPart();
         Assert.Equal(2, PlayerPrefs.GetInt("Level"));
         Assert.Equal(2, PlayerPrefs.GetInt("PartNo"));
-        Assert.False(PlayerPrefs.HasKey("PlayerCoin"));
+        Assert.Equal(0, UserInfo.getInstance().PlayerCoin);
         Assert.Equal("PlayerBlock1", Assert.Single(Play.Tagged("PlayerCup")).name);
 
         Play.Throw();

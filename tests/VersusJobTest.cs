@@ -49,7 +49,7 @@ public class VersusJobTest
         Assert.Equal(Play.Text("Canvas/MatchingPvpPanel/blue/name/Text"), Play.Text(Finish + "Lose/NameLbl"));
         Assert.Equal("+1000", Play.Text(Finish + "Win/GoldLbl"));
         Assert.Equal("+20", Play.Text(Finish + "Win/CupLbl"));
-        Assert.Equal(600 + 2 * 500, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(600 + 100 - 500 + 2 * 500, UserInfo.getInstance().PlayerCoin);
         Assert.Equal(1 + 2 * 20, PlayerPrefs.GetInt("PlayerCup"));
         Play.Click(Finish + "GetCashBtn");
         Assert.Equal(videos + 2, Play.Count("showRewardVideoAds"));
@@ -65,14 +65,15 @@ public class VersusJobTest
         Assert.False(Play.Active("Canvas/PvpFinishPanel"));
         Assert.Null(EngineHost.Find(Round));
         Assert.True(Play.Active("Canvas/MainMenu/PVPObj/MatchPanel"));
-        Assert.Equal("600", Play.Text("Canvas/MainMenu/PVPObj/goldText"));
+        Assert.Equal("1800", Play.Text("Canvas/MainMenu/PVPObj/goldText"));
         Play.NoExceptions();
     }
 
     private static void WinMatch()
     {
+        int balance = UserInfo.getInstance().PlayerCoin;
         Play.Wait(8f);
-        Assert.Equal(600 - 500, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(balance - 500, UserInfo.getInstance().PlayerCoin);
         Assert.Equal("Ace", Play.Text(Round + "Self/NameLbl"));
         for (int round = 1; round <= 3; round++)
         {

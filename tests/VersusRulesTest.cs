@@ -40,20 +40,20 @@ public class VersusRulesTest
         Play.Wait(GameManager.instance.Second + 3f);
         Assert.True(Play.Active("Canvas/PvpFinishPanel"));
         Assert.Equal(UserInfo.getInstance().PlayerName, Play.Text(Finish + "Win/NameLbl"));
-        Assert.Equal(balance + 2 * fee, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(balance + 2 * fee, UserInfo.getInstance().PlayerCoin);
 
         int cups = UserInfo.getInstance().PlayerCup;
         Play.Wait(3f);
         Play.Click(Finish + "ReturnBtn");
         Play.Wait(8f);
-        Assert.Equal(balance - fee, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(balance + fee, UserInfo.getInstance().PlayerCoin);
         for (int round = 2; round <= 5; round++)
         {
             TimeOut("0", "0", round);
         }
         Play.Wait(GameManager.instance.Second + 3f);
         Assert.True(Play.Active("Canvas/PvpFinishPanel"));
-        Assert.Equal(balance + fee, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(balance + 2 * fee, UserInfo.getInstance().PlayerCoin);
         Assert.Equal(cups, UserInfo.getInstance().PlayerCup);
         Assert.Equal("+" + fee, Play.Text(Finish + "Win/GoldLbl"));
         Assert.Equal("+" + fee, Play.Text(Finish + "Lose/GoldLbl"));
