@@ -106,6 +106,7 @@ public class LuckyBoxPanelController : MonoBehaviour
             Init();
         }
         renewBoxNode();
+        isOpen = false;
         StatUtil.onEvent(EventType.LUCKYBOX_SHOW);
         this.gameObject.SetActive(true);
         boxNode.SetActive(true);
@@ -205,9 +206,8 @@ public class LuckyBoxPanelController : MonoBehaviour
     {
         StatUtil.onEvent(EventType.LUCKYBOX_OPEN_AD_BTN);
         // Opening the box starts the animation. The LuckyBox_Opened event then calls
-        // OnAnimtionFinish, which plays the reward video.
+        // OnAnimtionFinish, which plays the reward video. The gold comes with receive.
         boxAnimator.SetBool("IsOpen", true);
-        GetGold();
         this.CancelInvoke("ShowLaterButton");
     }
 
@@ -223,8 +223,8 @@ public class LuckyBoxPanelController : MonoBehaviour
     /// </summary>
     private void GetGold()
     {
-        // The Pass reward is requested for the previous level number. Later, ad and receive each
-        // call this, so one open can request it twice.
+        // The Pass reward is requested for the previous level number. Later and receive each
+        // call this; a showing ends through one of them.
         SdkManager.Instance.GetGold(NetEarnSDK.HttpApiHelps.GetGoldType.Pass, (GameManager.instance.LevelDesignNo - 1).ToString(), -1);
     }
 
@@ -253,8 +253,8 @@ public class LuckyBoxPanelController : MonoBehaviour
 
     private void OnContentBtnClick()
     {
-        // isOpen is never reset on Hide or Show, so after the first open this button always acts
-        // as receive.
+        // Show resets isOpen, so in each showing the first press opens the box and later ones
+        // act as receive.
         if (!isOpen)
         {
             OnAdButtonClick();
@@ -264,6 +264,11 @@ public class LuckyBoxPanelController : MonoBehaviour
         {
             OnReceiveButtonClick();
         }
+    }
+
+    private void OnDestroy()
+    {
+        EventDrivenSystem.unbind(EventDrivenSystem.Type.LuckyBox_Opened, OnAnimtionFinish);
     }
 
     private void OnClose()

@@ -11,19 +11,19 @@ public class LuckyBoxJobTest
 
     private static void Scenario()
     {
-        // A saved game at level 5; it and the level after it both allow a lucky box.
-        PlayerPrefs.SetInt("Level", 5);
-        PlayerPrefs.SetInt("PartNo", 1);
+        const string footer = "Canvas/LuckyBoxPanel/Footer/";
+        // A saved game at level 4's last part; levels 5 and 6 both allow a lucky box.
+        PlayerPrefs.SetInt("Level", 4);
+        PlayerPrefs.SetInt("PartNo", 3);
         Play.EnterLevel();
-        for (int part = 0; part < 5; part++)
-        {
-            Play.ClearPart();
-        }
-        Assert.True(Play.Active("Canvas/LuckyBoxPanel/Footer/AdButton"));
+        Play.ClearPart();
+        Assert.True(Play.Active(footer + "AdButton"));
         Assert.False(Play.Active("Canvas/Win"));
         Assert.Equal(1, UserInfo.getInstance().unOpenLuckyBoxNum());
 
-        Play.Click("Canvas/LuckyBoxPanel/Footer/AdButton");
+        // The box's content opens it, as the ad button does; one opening asks for the gold once.
+        int gold = Play.Count("GetGold, type: Pass");
+        Play.Click(footer + "ItemButton");
         // The end of the box's open clip.
         EngineHost.AnimationEvent(Play.Obj("Canvas/LuckyBoxPanel/Body/BoxNode/LuckyBox(Clone)"), "onOpenAnimationStop");
         Play.Wait(0.5f);
@@ -33,10 +33,25 @@ public class LuckyBoxJobTest
         Assert.NotEqual("Zuqiu", ball);
         Assert.True(Play.Active("Canvas/LuckyBoxPanel/Body/GiftNode/" + ball + "(Clone)"));
 
-        Play.Click("Canvas/LuckyBoxPanel/Footer/ReceiveButton");
+        Play.Click(footer + "ReceiveButton");
         Play.Wait(1f);
         Assert.False(Play.Active("Canvas/LuckyBoxPanel"));
         Assert.Equal(ball + "(Clone)", Play.Obj("Frizby").transform.GetChild(0).name);
+        Assert.Equal(gold + 1, Play.Count("GetGold, type: Pass"));
+
+        // Level 5's box, shown a second time: the content opens it again, then receives.
+        for (int part = 0; part < 5; part++)
+        {
+            Play.ClearPart();
+        }
+        Play.Click(footer + "ItemButton");
+        Assert.True(Play.Active("Canvas/LuckyBoxPanel/Body/BoxNode"));
+        EngineHost.AnimationEvent(Play.Obj("Canvas/LuckyBoxPanel/Body/BoxNode/LuckyBox(Clone)"), "onOpenAnimationStop");
+        Play.Wait(0.5f);
+        Play.Click(footer + "ItemButton");
+        Play.Wait(1f);
+        Assert.Equal(3, UserInfo.getInstance().getAllMyBallIds().Count);
+        Assert.False(Play.Active("Canvas/LuckyBoxPanel"));
         Play.NoExceptions();
     }
 }
