@@ -73,6 +73,7 @@ public class PersonalCtrl : MonoBehaviour
         {
             Debug.LogError(www.error);
         }
+        www.Dispose();
     }
 
 

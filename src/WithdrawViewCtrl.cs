@@ -90,12 +90,12 @@ public class WithdrawViewCtrl : MonoBehaviour
         if (www.error == null)
         {
             var texture = www.texture;
-            // Crops a fixed 68x68 rect from the bottom-left. A smaller downloaded texture makes
-            // Sprite.Create fail.
-            icon.sprite = Sprite.Create(texture, new Rect(0, 0, 68, 68), Vector2.zero);
+            // The sprite covers the whole downloaded texture, whatever its size.
+            icon.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
         }
         else
             Debug.LogError(www.error);
+        www.Dispose();
     }
     public void onClose()
     {

@@ -1,4 +1,6 @@
 using NetEarnSDK;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class WechatJobTest
@@ -27,6 +29,8 @@ public class WechatJobTest
         Play.Click("Canvas/ui_personalView(Clone)/mian_view/img_bg_2/btn_cash");
         Play.Wait(1f);
         Assert.StartsWith("已经绑定", Play.Text("Canvas/ui_personalView(Clone)/popup/ui_withdrawview(Clone)/info/btnBind/txtBind"));
+        // The 132x132 avatar is shown whole.
+        Assert.Equal(new Rect(0, 0, 132, 132), Play.Obj("Canvas/ui_personalView(Clone)/popup/ui_withdrawview(Clone)/info/icon").GetComponent<Image>().sprite.rect);
         Play.NoExceptions();
     }
 }
