@@ -87,6 +87,9 @@ public class SdkManager : MonoBehaviour
     private bool isBinding = false;
     public bool IsBinding => isBinding;
 
+    // AuthByWechat的回调，微信登录成功后调用
+    private System.Action<Hashtable> wechatAction;
+
     public delegate void EventHandler(int reqID, ResponseState state, PlatformType type, Hashtable data);
 
     // 领取金币的来源，作为GetGold的relate上报
@@ -199,10 +202,9 @@ public class SdkManager : MonoBehaviour
          {
              Debug.Log("Validate res ==="+resp.toJson());
              if (resp == null) return;
-             // The callback runs before isVertify is set, so it observes the previous verification
-             // state.
-             callback?.Invoke();
+             // isVertify is set before the callback runs, so the callback sees the verified state.
              Singleton<UserInfoMgr>.Instance.isVertify = true;
+             callback?.Invoke();
              Debug.Log("Validate Success !!!");
          });
     }
@@ -212,11 +214,16 @@ public class SdkManager : MonoBehaviour
 
     #region 生命周期
     /// <summary>
-    /// The most recently awoken instance always becomes Instance. The activity is fetched first
-    /// because the non-auto ad init path passes it to Java.
+    /// The first awoken instance stays Instance; a later copy (the scene loaded again) destroys
+    /// itself. The activity is fetched first because the non-auto ad init path passes it to Java.
     /// </summary>
     private void Awake()
     {
+        if (instance != null)
+        {
+            Destroy(gameObject);
+            return;
+        }
         instance = this;
 
         unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
@@ -238,11 +245,12 @@ public class SdkManager : MonoBehaviour
     }
     /// <summary>
     /// Destroying this object reports an app pause to the ad SDK, pairing with the resume sent in
-    /// Start.
+    /// Start; a destroyed copy reports nothing.
     /// </summary>
     void OnDestroy()
     {
-        OnHippoDetroy();
+        if (instance == this)
+            OnHippoDetroy();
     }
     #endregion
 
@@ -633,7 +641,7 @@ public class SdkManager : MonoBehaviour
         if (state == ResponseState.Success)
         {
             UpdateUserInfo(data);
-            LoginByWechat(data);
+            LoginByWechat(data, wechatAction);
 
         }
         else if (state == ResponseState.Fail)
@@ -687,6 +695,7 @@ public class SdkManager : MonoBehaviour
 
     public void AuthByWechat(System.Action<Hashtable> action = null)
     {
+        wechatAction = action;
         Authorize(PlatformType.WeChat);
 
     }
@@ -700,14 +709,13 @@ public class SdkManager : MonoBehaviour
                 return;
             Debug.Log("微信登陆成功") ;
             Debug.Log(resp.toJson());
+            // isLogin is set before the caller's action runs, as on the guest path.
+            Singleton<UserInfoMgr>.Instance.isLogin = true;
             action?.Invoke(resp);
             // Binding is attempted on each WeChat login until one bind succeeds in this session,
             // since isBinding is set only in the bind success path.
             if (!isBinding)
                 BindWechat(data);
-            // isLogin is set after the caller's action runs, so that action still sees the earlier
-            // login state.
-            Singleton<UserInfoMgr>.Instance.isLogin = true;
             EventDrivenSystem.notify(EventDrivenSystem.Type.LOGIN_WECHAT_SUCCESS);
             EventDrivenSystem.notify(EventDrivenSystem.Type.UPDATE_GOLD);
             Common.StatUtil.onEvent("880003");
