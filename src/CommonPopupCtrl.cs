@@ -78,11 +78,13 @@ public class CommonPopupCtrl : MonoBehaviour
     /// </summary>
     private void OnRewardBtnHandle()
     {
-        // The double-gold request is sent before the video plays. Closing the ad runs
-        // OnCloseBtnHandle through closedCallback.
-        SdkManager.Instance.GetGold(HttpApiHelps.GetGoldType.Double, "", 101);
-
-        SdkManager.closedCallback = OnCloseBtnHandle;
+        // The double-gold request is sent once the video closes, then OnCloseBtnHandle runs,
+        // both through closedCallback.
+        SdkManager.closedCallback = () =>
+        {
+            SdkManager.Instance.GetGold(HttpApiHelps.GetGoldType.Double, "", 101);
+            OnCloseBtnHandle();
+        };
         SdkManager.Instance.ShowRewardVideoAds(true);
         Dictionary<string, string> para = new Dictionary<string, string>();
         para.Add("levelNo", GameManager.instance.LevelDesignNo.ToString());

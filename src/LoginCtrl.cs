@@ -28,6 +28,7 @@ public class LoginCtrl : MonoBehaviour
     {
         btn_login.onClick.RemoveAllListeners();
         btn_wechat.onClick.RemoveAllListeners();
+        EventDrivenSystem.unbind(EventDrivenSystem.Type.LOGIN_WECHAT_SUCCESS, OnLoadingFinish);
     }
 
     void OnLoginClick()

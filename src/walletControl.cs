@@ -31,7 +31,7 @@ public class walletControl : MonoBehaviour
 
     /// <summary>
     /// The action is stored for the withdraw button. With the default null, pressing withdraw
-    /// throws.
+    /// does nothing.
     /// </summary>
     public void Init(Action<bool> action = null)
     {
@@ -68,7 +68,7 @@ public class walletControl : MonoBehaviour
     }
     public void onClickWithdraw()
     {
-        _action(false);
+        _action?.Invoke(false);
     }
 
     public void onBack()

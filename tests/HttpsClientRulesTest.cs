@@ -58,7 +58,8 @@ public class HttpsClientRulesTest
             HttpsClientController.Instance.post(HttpApiHelps.GetNormalBody(), url, answers.Add);
             Play.Wait(0.5f);
             Assert.Equal(3, hits.Count);
-            Assert.Equal(2, answers.Count);
+            Assert.Equal(3, answers.Count);
+            Assert.Null(answers[2]);
             Assert.Equal(2, errors.Count);
             Play.NoExceptions();
         }

@@ -85,8 +85,11 @@ namespace Common {
             UnityWebRequest request = UnityWebRequest.Get(path);
             yield return request.SendWebRequest();
 
-            var bundle = AssetBundle.LoadFromMemory(Alg.EncyptOrDesAsset(request.downloadHandler.data));
-            abDict[abName] = bundle;
+            if (!request.isNetworkError && !request.isHttpError) {
+                var bundle = AssetBundle.LoadFromMemory(Alg.EncyptOrDesAsset(request.downloadHandler.data));
+                abDict[abName] = bundle;
+            }
+            request.Dispose();
         }
 
 

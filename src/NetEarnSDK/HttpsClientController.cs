@@ -65,6 +65,7 @@ namespace NetEarnSDK {
 
             if (url != HttpApiHelps.SERVER_API_HTTPS_AUTH && !UserInfoMgr.Instance.hasToken()) {
                 UserInfoMgr.Instance.clearToken();
+                action(null);
                 return;
             }
 
@@ -128,6 +129,7 @@ namespace NetEarnSDK {
                     Debug.Log("[UrlController]request.responseCode = " + request.responseCode);
                 }
             }
+            request.Dispose();
         }
     }
 }

@@ -75,6 +75,7 @@ namespace Network {
                 if (www.responseCode != 404) {
                     StartCoroutine(this.Retry());
                 }
+                www.Dispose();
                 yield break;
             } else {
                 // Success resets the backoff, so the next failure streak starts again at the
@@ -93,9 +94,11 @@ namespace Network {
                     Debug.Log("WaterLogger - UnityRestClient - " + e.ToString());
                     WaterConfig.getInstance().config = null;
                     // A parse failure raises no change event and schedules no retry.
+                    www.Dispose();
                     yield break;
                 }
             }
+            www.Dispose();
             if (this.onRemoteDataChanged != null) {
                 // The event args are always null. Listeners read WaterConfig.getInstance().config
                 // instead.
