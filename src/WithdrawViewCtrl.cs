@@ -33,8 +33,7 @@ public class WithdrawViewCtrl : MonoBehaviour
         btnBack.onClick.AddListener(onClose);
         btnBind.onClick.AddListener(onBindWechat);
         btn_getrmb.onClick.AddListener(onExchange);
-        // These handlers stay bound after the panel is destroyed, unless unbinding happens
-        // elsewhere.
+        // These handlers are unbound in OnDestroy.
         EventDrivenSystem.bind(EventDrivenSystem.Type.UPDATE_GOLD,UpdateCoin);
         EventDrivenSystem.bind(EventDrivenSystem.Type.BIND_WECHAT_SUCCESS,UpdateInfo);
         Init();
@@ -100,6 +99,12 @@ public class WithdrawViewCtrl : MonoBehaviour
     public void onClose()
     {
         Destroy(gameObject);
+    }
+
+    void OnDestroy()
+    {
+        EventDrivenSystem.unbind(EventDrivenSystem.Type.UPDATE_GOLD, UpdateCoin);
+        EventDrivenSystem.unbind(EventDrivenSystem.Type.BIND_WECHAT_SUCCESS, UpdateInfo);
     }
 
     public void onSelect(int id)
