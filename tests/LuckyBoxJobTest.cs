@@ -12,7 +12,7 @@ public class LuckyBoxJobTest
     private static void Scenario()
     {
         const string footer = "Canvas/LuckyBoxPanel/Footer/";
-        // A saved game at level 4's last part; levels 5 and 6 both allow a lucky box.
+        // A saved game at level 4's last part; reaching level 5, and then level 6, each gives a lucky box.
         PlayerPrefs.SetInt("Level", 4);
         PlayerPrefs.SetInt("PartNo", 3);
         Play.EnterLevel();
@@ -39,7 +39,7 @@ public class LuckyBoxJobTest
         Assert.Equal(ball + "(Clone)", Play.Obj("Frizby").transform.GetChild(0).name);
         Assert.Equal(gold + 1, Play.Count("GetGold, type: Pass"));
 
-        // Level 5's box, shown a second time: the content opens it again, then receives.
+        // The box at the end of level 5, the panel's second showing: the content opens it again, then receives.
         for (int part = 0; part < 5; part++)
         {
             Play.ClearPart();
