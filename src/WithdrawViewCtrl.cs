@@ -33,8 +33,7 @@ public class WithdrawViewCtrl : MonoBehaviour
         btnBack.onClick.AddListener(onClose);
         btnBind.onClick.AddListener(onBindWechat);
         btn_getrmb.onClick.AddListener(onExchange);
-        // These handlers stay bound after the panel is destroyed, unless unbinding happens
-        // elsewhere.
+        // These handlers are unbound in OnDestroy.
         EventDrivenSystem.bind(EventDrivenSystem.Type.UPDATE_GOLD,UpdateCoin);
         EventDrivenSystem.bind(EventDrivenSystem.Type.BIND_WECHAT_SUCCESS,UpdateInfo);
         Init();
@@ -90,16 +89,22 @@ public class WithdrawViewCtrl : MonoBehaviour
         if (www.error == null)
         {
             var texture = www.texture;
-            // Crops a fixed 68x68 rect from the bottom-left. A smaller downloaded texture makes
-            // Sprite.Create fail.
-            icon.sprite = Sprite.Create(texture, new Rect(0, 0, 68, 68), Vector2.zero);
+            // The sprite covers the whole downloaded texture, whatever its size.
+            icon.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
         }
         else
             Debug.LogError(www.error);
+        www.Dispose();
     }
     public void onClose()
     {
         Destroy(gameObject);
+    }
+
+    void OnDestroy()
+    {
+        EventDrivenSystem.unbind(EventDrivenSystem.Type.UPDATE_GOLD, UpdateCoin);
+        EventDrivenSystem.unbind(EventDrivenSystem.Type.BIND_WECHAT_SUCCESS, UpdateInfo);
     }
 
     public void onSelect(int id)
