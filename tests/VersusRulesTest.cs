@@ -61,7 +61,7 @@ public class VersusRulesTest
 
         // Third match: a one-round lead into the last round, which the AI takes on blocks left,
         // is a draw.
-        int coins = PlayerPrefs.GetInt("PlayerCoin");
+        int coins = UserInfo.getInstance().PlayerCoin;
         Play.Wait(3f);
         Play.Click(Finish + "ReturnBtn");
         Play.Wait(8f);
@@ -84,7 +84,7 @@ public class VersusRulesTest
         AiBreaksOne();
         Play.Wait(GameManager.instance.Second + 3f);
         Assert.True(Play.Active("Canvas/PvpFinishPanel"));
-        Assert.Equal(coins, PlayerPrefs.GetInt("PlayerCoin"));
+        Assert.Equal(coins, UserInfo.getInstance().PlayerCoin);
         Assert.Equal(cups, UserInfo.getInstance().PlayerCup);
         Play.NoExceptions();
     }
