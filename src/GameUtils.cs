@@ -113,13 +113,13 @@ public static class GameUtils
         }
         var unitStr = _numberDic[index];
         var num = value / Mathf.Pow(10, index);
-        var oFlag = num % 1 == 0;
+        var isWhole = num % 1 == 0;
         // Values of 100 or more in the unit keep two decimals and smaller ones keep three, so the
         // shown width stays similar.
-        var hFlag = num >= 100;
-        if (oFlag)
+        var isHundredsOrMore = num >= 100;
+        if (isWhole)
             valueStr = num + unitStr;
-        else if(hFlag)
+        else if(isHundredsOrMore)
         {
             var f = Mathf.Floor(num * 100) / 100;
             valueStr = f.ToString("F2") + unitStr;
@@ -148,11 +148,11 @@ public static class GameUtils
         // Mathf.Pow returns a float, so the divisor loses precision for large exponents even
         // though value is a double.
         var num = value / Mathf.Pow(10, index);
-        var oFlag = num % 1 == 0;
-        var hFlag = num >= 100;
-        if (oFlag)
+        var isWhole = num % 1 == 0;
+        var isHundredsOrMore = num >= 100;
+        if (isWhole)
             valueStr = num + unitStr;
-        else if (hFlag)
+        else if (isHundredsOrMore)
         {
             var f = System.Math.Floor(num * 100) / 100;
             valueStr = f.ToString("F2") + unitStr;
@@ -188,34 +188,34 @@ public static class GameUtils
         return sStr;
     }
 
-    public static string ParseSecondToHHMM(int scenond)
+    public static string ParseSecondToHHMM(int seconds)
     {
-        var h = scenond / 3600;
-        var m = (scenond / 60) - (h * 60);
+        var h = seconds / 3600;
+        var m = (seconds / 60) - (h * 60);
         // Clamping keeps negative inputs from printing a minus sign, so a past deadline shows as
         // zeros.
         if (h < 0) h = 0;
         if (m < 0) m = 0;
-        return string.Format("{0}:{1}", string.Format("{0:d2}", h), string.Format("{0:d2}", m)); ;
+        return string.Format("{0}:{1}", string.Format("{0:d2}", h), string.Format("{0:d2}", m));
     }
-	public static string ParseSecondToMMSS(int scenond)
+	public static string ParseSecondToMMSS(int seconds)
 	{
-		var m = scenond / 60;
-		var s = scenond - m * 60;
+		var m = seconds / 60;
+		var s = seconds - m * 60;
         if (m < 0) m = 0;
         if (s < 0) s = 0;
-		return string.Format("{0}:{1}", string.Format("{0:d2}", m), string.Format("{0:d2}", s)); ;
+		return string.Format("{0}:{1}", string.Format("{0:d2}", m), string.Format("{0:d2}", s));
 	}
-	public static string ParseSecondToHHMMSS(int scenond)
+	public static string ParseSecondToHHMMSS(int seconds)
     {
-        var h = scenond / 3600;
-        var m = (scenond / 60) - (h * 60);
+        var h = seconds / 3600;
+        var m = (seconds / 60) - (h * 60);
 		// Seconds left after removing the whole hours and minutes; 3725 gives 01:02:05.
-		var s = scenond - m * 60 - h * 3600;
+		var s = seconds - m * 60 - h * 3600;
         if (h < 0) h = 0;
         if (m < 0) m = 0;
         if (s < 0) s = 0;
-		return string.Format("{0}:{1}:{2}", string.Format("{0:d2}", h), string.Format("{0:d2}", m), string.Format("{0:d2}", s)); ;
+		return string.Format("{0}:{1}:{2}", string.Format("{0:d2}", h), string.Format("{0:d2}", m), string.Format("{0:d2}", s));
     }
 
 	/// <summary>
@@ -258,15 +258,15 @@ public static class GameUtils
     /// <summary>
     /// 获取时间差
     /// </summary>
-    /// <param name="unixDate"></param>
-    public  static System.TimeSpan GetTimeSpan(long unixDate) {
-        // The argument is treated as DateTime ticks, not Unix seconds, despite its name.
-        var fiableTime = new System.DateTime(unixDate);
-        var span = fiableTime - System.DateTime.Now;
+    /// <param name="ticks"></param>
+    public  static System.TimeSpan GetTimeSpan(long ticks) {
+        // The argument is DateTime ticks, not Unix seconds.
+        var targetTime = new System.DateTime(ticks);
+        var span = targetTime - System.DateTime.Now;
         return span;
     }
-    public  static string GetTimeUnixDate(long unixDate) {
-        var span = GetTimeSpan(unixDate);
+    public  static string GetTimeUnixDate(long ticks) {
+        var span = GetTimeSpan(ticks);
         string value = "";
         // Under a day shows hours and minutes, otherwise days and hours. A negative span also
         // takes the first branch and prints negative parts.
