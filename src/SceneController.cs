@@ -145,13 +145,13 @@ public class SceneController : MonoBehaviour
         }
         if (GameManager.instance.CurGameType == GameManager.GameType.pve)
         {
-            int id = GameManager.instance.LevelDesignNo;
+            int levelDesignNo = GameManager.instance.LevelDesignNo;
             int levelPartNo = GameManager.instance.LevelPartNo;
             // The bomb count key packs level and part together, e.g. level 3 part 2 gives 32. This
             // assumes the part number stays below 10.
-            bombNum = LevelManager.GetBombNum(id * 10 + levelPartNo);
+            bombNum = LevelManager.GetBombNum(levelDesignNo * 10 + levelPartNo);
            
-            currentLevel = LevelManager.getLevelInfo(id);
+            currentLevel = LevelManager.getLevelInfo(levelDesignNo);
             // LevelPartNo is 1-based. The enemy side uses the current part, while the player side
             // always uses part 1.
             enemyMapInfo = currentLevel.partsMapInfo[levelPartNo - 1];
@@ -160,15 +160,15 @@ public class SceneController : MonoBehaviour
         }
         else
         {
-            Map m = Map.getPvpMap();
-            enemyMapInfo = m;
-            playerMapInfo = m;
-            GameManager.instance.currPvpMap = m;
+            Map pvpMap = Map.getPvpMap();
+            enemyMapInfo = pvpMap;
+            playerMapInfo = pvpMap;
+            GameManager.instance.currPvpMap = pvpMap;
             // The score reset takes the block counts of both sides of the same PvP map.
-            GameManager.instance.ResetPvpScore(m.enemyBlocks.Count, m.playerBlocks.Count);
+            GameManager.instance.ResetPvpScore(pvpMap.enemyBlocks.Count, pvpMap.playerBlocks.Count);
         }
         // 初始化方块
-        InitLevetBlocks();
+        InitLevelBlocks();
         // 初始化玩家
         InitPlayer();
 
@@ -257,9 +257,9 @@ public class SceneController : MonoBehaviour
         go.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
         go.transform.eulerAngles = new Vector3(-33.84f, 160.7f, -10.8f);
         // When the bomb goes off, BombCallback receives the blast position.
-        go.AddComponent<BombController>().SetCallback((obVector) =>
+        go.AddComponent<BombController>().SetCallback((blastPos) =>
         {
-            BombCallback(obVector);
+            BombCallback(blastPos);
         });
         go.gameObject.SetActive(false);
         return go;
@@ -330,7 +330,7 @@ public class SceneController : MonoBehaviour
 
 
     #region 初始化方块
-    private void InitLevetBlocks()
+    private void InitLevelBlocks()
     {
         InitPlayerBlocks(playerMapInfo);
         InitEnemyBlocks(enemyMapInfo);
@@ -377,28 +377,28 @@ public class SceneController : MonoBehaviour
     private void InitOtherObj()
     {
         List<BlockInfo> blockInfos = InitSceneObj(enemyMapInfo.SceneObjs);
-        BlockInfo tmp = null;
+        BlockInfo blockInfo = null;
         for (int i = 0; i < blockInfos.Count; i++)
         {
-            Block tmpBlock = enemyMapInfo.SceneObjs[i];
-            tmp = blockInfos[i];
-            if (tmpBlock.type == Block.Type.Portal)
+            Block block = enemyMapInfo.SceneObjs[i];
+            blockInfo = blockInfos[i];
+            if (block.type == Block.Type.Portal)
             {
-                tmp.SetDoorMaterial(tmpBlock.color);
-                tmp.doorType = tmpBlock.doorType;
-                if (tmp.doorType == DoorType.Out || tmp.doorType == DoorType.All)
+                blockInfo.SetDoorMaterial(block.color);
+                blockInfo.doorType = block.doorType;
+                if (blockInfo.doorType == DoorType.Out || blockInfo.doorType == DoorType.All)
                 {
-                    outPortalList.Add(tmp);
+                    outPortalList.Add(blockInfo);
                     // DoorIdx is the index in SceneObjs, not in outPortalList.
-                    tmp.DoorIdx = i;
+                    blockInfo.DoorIdx = i;
                 }
-                else if (tmp.doorType == DoorType.In)
-                    inPortalList.Add(tmp);
+                else if (blockInfo.doorType == DoorType.In)
+                    inPortalList.Add(blockInfo);
 
             }
             else
             {
-                otherObjs.Add(tmp.gameObject);
+                otherObjs.Add(blockInfo.gameObject);
             }
 
         }
@@ -451,7 +451,7 @@ public class SceneController : MonoBehaviour
     private List<BlockInfo> InitSceneObj(List<Block> objs)
     {
         GameObject go = null;
-        GameObject questPointGo = null;
+        GameObject groupPointGo = null;
         Dictionary<int, Vector3> groupPointMap = CalGroupPos(objs);
         List<BlockInfo> blocks = new List<BlockInfo>();
         BlockInfo blockInfo = null;
@@ -476,18 +476,18 @@ public class SceneController : MonoBehaviour
             {
                 if (!blockControllerMap.ContainsKey(b.blockRunningData.groupId))
                 {
-                    questPointGo = new GameObject();
-                    questPointGo.transform.parent = levelDesign.transform;
-                    questPointGo.name = "GroupId_" + b.blockRunningData.groupId;
-                    otherObjs.Add(questPointGo);
-                    questPointGo.transform.position = new Vector3(b.blockRunningData.rotatePoint.x, levelDesign.transform.localPosition.y, b.blockRunningData.rotatePoint.z);
-                    BlockController bc = questPointGo.AddComponent<BlockController>();
+                    groupPointGo = new GameObject();
+                    groupPointGo.transform.parent = levelDesign.transform;
+                    groupPointGo.name = "GroupId_" + b.blockRunningData.groupId;
+                    otherObjs.Add(groupPointGo);
+                    groupPointGo.transform.position = new Vector3(b.blockRunningData.rotatePoint.x, levelDesign.transform.localPosition.y, b.blockRunningData.rotatePoint.z);
+                    BlockController bc = groupPointGo.AddComponent<BlockController>();
                     bc.InitBlock(b.blockRunningData);
                     bc.GroupId = b.blockRunningData.groupId;
                     blockControllerMap.Add(b.blockRunningData.groupId, bc);
                     // The first block of a group is parented here but is not passed to AddChild;
                     // only later blocks of the same group are.
-                    go.transform.parent = questPointGo.transform;
+                    go.transform.parent = groupPointGo.transform;
                 }
                 else
                 {
@@ -515,35 +515,35 @@ public class SceneController : MonoBehaviour
     private Dictionary<int, Vector3> CalGroupPos(List<Block> blocksInfo)
     {
         Dictionary<int, List<Block>> groupMap = new Dictionary<int, List<Block>>();
-        List<Block> tmpBlocks = null;
+        List<Block> groupBlocks = null;
         for (int i = 0; i < blocksInfo.Count; i++)
         {
             Block b = blocksInfo[i];
             if (!groupMap.ContainsKey(b.blockRunningData.groupId))
             {
-                tmpBlocks = new List<Block>();
-                groupMap.Add(b.blockRunningData.groupId, tmpBlocks);
+                groupBlocks = new List<Block>();
+                groupMap.Add(b.blockRunningData.groupId, groupBlocks);
             }
             else
             {
-                tmpBlocks = groupMap[b.blockRunningData.groupId];
+                groupBlocks = groupMap[b.blockRunningData.groupId];
             }
-            tmpBlocks.Add(b);
-            groupMap[b.blockRunningData.groupId] = tmpBlocks;
+            groupBlocks.Add(b);
+            groupMap[b.blockRunningData.groupId] = groupBlocks;
         }
         Dictionary<int, Vector3> points = new Dictionary<int, Vector3>();
-        float tmpX = 0.0f;
-        float tmpZ = 0.0f;
+        float sumX = 0.0f;
+        float sumZ = 0.0f;
         foreach (KeyValuePair<int, List<Block>> kv in groupMap)
         {
             for (int i = 0; i < kv.Value.Count; i++)
             {
-                tmpX += kv.Value[i].pos.x;
-                tmpZ += kv.Value[i].pos.z;
+                sumX += kv.Value[i].pos.x;
+                sumZ += kv.Value[i].pos.z;
             }
-            points.Add(kv.Key, new Vector3(tmpX / kv.Value.Count, levelDesign.transform.localPosition.y, tmpZ / kv.Value.Count));
-            tmpX = 0.0f;
-            tmpZ = 0.0f;
+            points.Add(kv.Key, new Vector3(sumX / kv.Value.Count, levelDesign.transform.localPosition.y, sumZ / kv.Value.Count));
+            sumX = 0.0f;
+            sumZ = 0.0f;
         }
         return points;
     }
