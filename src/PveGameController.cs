@@ -68,7 +68,7 @@ public class PveGameController : MonoBehaviour
     private bool isFirstClick = true;
     private readonly int succGold = 150;
     private bool hasShowUI = false;
-    private PveGameController.OnLuckyBoxPanelClose luckyBoxPanelCloseDelegate;
+    private OnLuckyBoxPanelClose luckyBoxPanelCloseDelegate;
     #endregion
 
     #region pravite GameObject
@@ -765,7 +765,7 @@ public class PveGameController : MonoBehaviour
         {
             go.SetActive(true);
         }
-        go.transform.transform.position = new Vector3(go.transform.position.x, go.transform.position.y, Mathf.Lerp(go.transform.position.z, -4, 0.2f));
+        go.transform.position = new Vector3(go.transform.position.x, go.transform.position.y, Mathf.Lerp(go.transform.position.z, -4, 0.2f));
 
     }
 
@@ -859,11 +859,11 @@ public class PveGameController : MonoBehaviour
             return;
         }
 
-        var aBlockInfo = outPortalList[doorIndex];
+        var outPortal = outPortalList[doorIndex];
         ball.gameObject.SetActive(true);
-        ball.transform.position = aBlockInfo.transform.position;
+        ball.transform.position = outPortal.transform.position;
         ball.transform.rotation = Quaternion.identity;
-        frizbyCtrl.addForceForRun(aBlockInfo.transform.forward);
+        frizbyCtrl.addForceForRun(outPortal.transform.forward);
         // Exit colliders are disabled for 0.5 seconds so the disc leaving a door does not re-enter
         // the portal immediately.
         for (int i = 0; i < outPortalList.Count; i++)
@@ -1106,8 +1106,8 @@ public class PveGameController : MonoBehaviour
     void OnLuckyBoxRewardCallBack()
     {
         luckyBoxController.SetCloseCallback(() => { onLuckyBoxPanelClose(); });
-        Ball ballName = LuckyBoxManager.openLuckyBox();
-        luckyBoxController.ShowGift(ballName);
+        Ball reward = LuckyBoxManager.openLuckyBox();
+        luckyBoxController.ShowGift(reward);
     }
 
 
@@ -1175,7 +1175,7 @@ public class PveGameController : MonoBehaviour
     {
         // 调金币接口
         SdkManager.Instance.GetGold(HttpApiHelps.GetGoldType.Pass, (levelDesignNo - 1).ToString());
-        SdkManager.Instance.GetGold(HttpApiHelps.GetGoldType.Double, "", 101);
+        SdkManager.Instance.GetGold(HttpApiHelps.GetGoldType.Double, "", (int)HttpApiHelps.GetGoldType.Pass);
         StartCoroutine(refresh(GameState.Init));//显示主菜单
 
     }
