@@ -445,9 +445,9 @@ public class GameManager : MonoBehaviour
 
         // Random.Range with int arguments excludes the upper bound. If no block is active, the
         // index below is out of range.
-        int count = UnityEngine.Random.Range(0, activeBlocks.Count);
+        int index = UnityEngine.Random.Range(0, activeBlocks.Count);
 
-        return activeBlocks[count].transform.position;
+        return activeBlocks[index].transform.position;
     }
 
     public void ResetPlayerCtrlColPos()
