@@ -62,7 +62,7 @@ public class ManController : MonoBehaviour {
     }
 
     public virtual void SetLayerWeight(int layer, int weight) {
-        animator.SetLayerWeight(layer, (float)weight);
+        animator.SetLayerWeight(layer, weight);
     }
 
     public virtual void SetLayerWeight(int layer, float weight) {

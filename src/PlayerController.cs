@@ -19,7 +19,7 @@ public class PlayerController : ManController
     public int RingSegments = 5;
     private GameObject rings;
     private int subRingCount = 10;
-    private float currAngle = (float)Mathf.PI / 2;
+    private float currAngle = Mathf.PI / 2;
     public int powerIncrStep = 34;
     private int currPowerProcess;
     public int targetPowerProcess;
@@ -57,7 +57,7 @@ public class PlayerController : ManController
         stickMan.transform.rotation = Quaternion.Euler(23, 0, 0);
         if (GameManager.instance.CurGameType == GameManager.GameType.pve)
         {
-            currAngle = (float)Mathf.PI / 2;
+            currAngle = Mathf.PI / 2;
             currPowerProcess = 0;
             // Starts one step below zero so the first catch brings the target back to 0 and the
             // ring stays empty. Later catches give 34, 68, then 100 after clamping 102.
