@@ -44,9 +44,9 @@ public class Map {
     {
         // Picks a random key position, not a random id, so gaps in the PvpMap ids do not matter;
         // throws if initByConf was never run in versus mode or the table is empty.
-        int tmp = Random.Range(0, pvpMapsInfo.Keys.Count);
-        int tmp2 = pvpMapsInfo.Keys.ToList()[tmp];
-        return pvpMapsInfo[tmp2];
+        int keyIndex = Random.Range(0, pvpMapsInfo.Keys.Count);
+        int mapId = pvpMapsInfo.Keys.ToList()[keyIndex];
+        return pvpMapsInfo[mapId];
     } 
 
     /// <summary>
@@ -165,32 +165,32 @@ public class Map {
         if (!mapDataByID.ContainsKey(m._mapId)) {
             id = Random.Range(1, mapDataByID.Keys.Count + 1);
         }
-        var map = mapDataByID[id];
+        var layout = mapDataByID[id];
 
-        foreach (var item in map.EnemyBlocks) {
+        foreach (var item in layout.EnemyBlocks) {
             // Player and enemy blocks always get the fixed color and no door; only scene objects
             // take their color and door type from the data.
             Block newBlock = new Block(Block.nameToType(item.type), item.pos, item.rotation, "#00B3FF", item.scale, item.blockRunningData, DoorType.None);
             m._enemyBlocks.Add(newBlock);
         }
 
-        foreach (var item in map.PlayerBlocks) {
+        foreach (var item in layout.PlayerBlocks) {
             Block newBlock = new Block(Block.nameToType(item.type), item.pos, item.rotation, "#00B3FF", item.scale, item.blockRunningData, DoorType.None);
             m._playerBlocks.Add(newBlock);
         }
 
-        foreach (var item in map.EnemyPos) {
+        foreach (var item in layout.EnemyPos) {
             m._enemyPos.Add(item);
         }
 
-        foreach (var item in map.SceneObjects) {
+        foreach (var item in layout.SceneObjects) {
             Block newBlock = new Block(Block.nameToType(item.type), item.pos, item.rotation, item.doorColor, item.scale, item.blockRunningData,item.doorType);
             m._sceneObjs.Add(newBlock);
         }
 
         // These lists are shared with the parsed MapData, not copied.
-        m._enemyBoomsPos = map.EnemyBooms;
-        m._playerBoomsPos = map.PlayerBooms;
+        m._enemyBoomsPos = layout.EnemyBooms;
+        m._playerBoomsPos = layout.PlayerBooms;
     }
 }
 
