@@ -97,11 +97,11 @@ public class enemy : ManController
         {
             // The knocked-away state lasts about 0.3 s of flying and spinning toward endpos, then
             // the enemy is hidden. NewEnemy revives it after 6 s.
-            if(count>=0.3){
+            if(goneTime>=0.3){
                 this.gameObject.SetActive(false);
                 return;
             }
-            count+=Time.deltaTime;
+            goneTime+=Time.deltaTime;
             this.transform.Rotate(rot.x,rot.y,rot.z);
             this.transform.position=Vector3.Lerp(this.transform.position,endpos,0.05f);
         }
@@ -114,7 +114,7 @@ public class enemy : ManController
         }
     }
 
-    float count=0;
+    float goneTime=0;
     Vector3 nextPos,startpos,orta,endpos;
     bool isCatchFrizbi;
     Vector3 rot;
@@ -132,7 +132,7 @@ public class enemy : ManController
            startpos.y+2f,
            startpos.z+1.5f
            );
-        count=0;
+        goneTime=0;
         gone=true;
         Invoke("NewEnemy",6);
     }
