@@ -41,7 +41,7 @@ public class Frizbycontrol : MonoBehaviour
     /// Keys are hit counts, values are speeds. Only counts 0, 1, 3, 5 and 7 change the speed;
     /// counts in between keep the last one set.
     /// </summary>
-    Dictionary<int, float> frizbyDragDict = new Dictionary<int, float>();
+    Dictionary<int, float> frizbySpeedDict = new Dictionary<int, float>();
 
 	void Awake ()
 	{
@@ -63,11 +63,11 @@ public class Frizbycontrol : MonoBehaviour
 	{
         // Filled in Start, not Awake, so a collision that arrives before Start runs finds no key
         // and leaves the speed unchanged.
-        frizbyDragDict.Add(0, 4.8f);
-        frizbyDragDict.Add(1, 5.0f);
-        frizbyDragDict.Add(3, 5.2f);
-        frizbyDragDict.Add(5, 5.4f);
-        frizbyDragDict.Add(7, 5.6f);
+        frizbySpeedDict.Add(0, 4.8f);
+        frizbySpeedDict.Add(1, 5.0f);
+        frizbySpeedDict.Add(3, 5.2f);
+        frizbySpeedDict.Add(5, 5.4f);
+        frizbySpeedDict.Add(7, 5.6f);
 	}
 
 	void FixedUpdate ()
@@ -316,11 +316,11 @@ public class Frizbycontrol : MonoBehaviour
         // the speed stays where the last hit left it.
         if (colCount > maxColCount)
         {
-            GameManager.instance.Guc_Curr = frizbyDragDict[maxColCount];
+            GameManager.instance.Guc_Curr = frizbySpeedDict[maxColCount];
         }
-        else if (frizbyDragDict.ContainsKey(colCount))
+        else if (frizbySpeedDict.ContainsKey(colCount))
         {
-            GameManager.instance.Guc_Curr = frizbyDragDict[colCount];
+            GameManager.instance.Guc_Curr = frizbySpeedDict[colCount];
         }
 
         // 避免飞盘在某种情况下短时间内来回碰撞次数过多停止不动，这种情况下让飞盘直接飞向主角
@@ -378,15 +378,15 @@ public class Frizbycontrol : MonoBehaviour
     /// <summary>
     /// 设置彗星尾的颜色
     /// </summary>
-    /// <param name="starColor">Star color.</param>
+    /// <param name="startColor">Start color.</param>
     /// <param name="endColor">End color.</param>
-    public void SetTrailColor(Color starColor, Color endColor)
+    public void SetTrailColor(Color startColor, Color endColor)
     {
         ParticleSystem.ColorOverLifetimeModule module = particleSystemGo.colorOverLifetime;
         module.enabled = true;
         // The colour keys sit at 0.5 and 2. The alpha fades from 1 to 0 over the particle's
         // lifetime.
-        grad.SetKeys(new GradientColorKey[] { new GradientColorKey(starColor, 0.5f), new GradientColorKey(endColor, 2f) }, new GradientAlphaKey[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(0f, 1f) });
+        grad.SetKeys(new GradientColorKey[] { new GradientColorKey(startColor, 0.5f), new GradientColorKey(endColor, 2f) }, new GradientAlphaKey[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(0f, 1f) });
         module.color = grad;
     }
 
@@ -407,7 +407,7 @@ public class Frizbycontrol : MonoBehaviour
     {
         clearCurrBall();
 
-        GameObject orgBall = BallManager.getBallGameObjectByName ("Movements");
+        BallManager.getBallGameObjectByName ("Movements");
     }
 
     /// <summary>
