@@ -289,18 +289,18 @@ public class BlockController : MonoBehaviour
     /// <summary>
     /// 开关重力
     /// </summary>
-    /// <param name="b">true/false</param>
-    private void IsUseGravity(bool b)
+    /// <param name="useGravity">true/false</param>
+    private void IsUseGravity(bool useGravity)
     {
         for (int i = 0; i < childList.Count; i++)
         {
-            childList[i].UseGravity = b;
+            childList[i].UseGravity = useGravity;
         }
         // A block with no linked children sets gravity on its own BlockInfo, which must then be
         // present.
         if(childList.Count == 0)
         {
-            gameObject.GetComponent<BlockInfo>().useGravity = b;
+            gameObject.GetComponent<BlockInfo>().useGravity = useGravity;
         }
     }
     /// <summary>

@@ -37,8 +37,8 @@ public class ManController : MonoBehaviour {
         this.opponentPlayer = player;
     }
 
-    public virtual void SetAnimatorBool(string anim, bool b) {
-        animator.SetBool(anim, b);
+    public virtual void SetAnimatorBool(string anim, bool value) {
+        animator.SetBool(anim, value);
     }
 
     public virtual void SetAnimatorTrigger(bool isWin) {
