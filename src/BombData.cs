@@ -77,7 +77,7 @@ public class BombData : MonoBehaviour
         List<Dictionary<string, string>> bombData = FileUtil.ParseCSVByFilePath("Data/bombData", title, ',');
         for(int i = 0; i < bombData.Count; i++)
         {
-            BombConf bombConf = ParseLevelData(bombData[i]);
+            BombConf bombConf = ParseBombConf(bombData[i]);
             // Rows are keyed by the id column, so with duplicate ids the later row wins.
             bombDataDict[bombConf.PartID] = bombConf;
         }
@@ -88,7 +88,7 @@ public class BombData : MonoBehaviour
     /// </summary>
     /// <param name="bombData">数据</param>
     /// <returns></returns>
-    private static BombConf ParseLevelData(Dictionary<string, string> bombData)
+    private static BombConf ParseBombConf(Dictionary<string, string> bombData)
     {
         BombConf bombConf = new BombConf();
         // int.Parse throws on a non-numeric cell, which stops the whole load.
