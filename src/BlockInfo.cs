@@ -125,26 +125,26 @@ public class BlockInfo :  MonoBehaviour {
     public void SetDoorMaterial(string color) {
         var door = transform.Find("door").GetComponent<Renderer>();
         GetComponent<Renderer>().material = ResourcesManager.getMaterial(color);
-        Transform obj = null;
+        Transform effectPrefab = null;
         switch (color) {
             case "PortalY":
                 door.material = ResourcesManager.getMaterial("door");
-                obj = Resources.Load<Transform>("Effect/SpinPortalYellow");
+                effectPrefab = Resources.Load<Transform>("Effect/SpinPortalYellow");
                 break;
             case "PortalB":
                 door.material = ResourcesManager.getMaterial("doorblue");
-                obj = Resources.Load<Transform>("Effect/SpinPortalBlue");
+                effectPrefab = Resources.Load<Transform>("Effect/SpinPortalBlue");
                 break;
             default:
                 break;
         }
-        if (obj != null) {
+        if (effectPrefab != null) {
             // Each call adds a new effect child, so calling twice leaves two effects.
-            Transform exploded = Instantiate(obj);
-            exploded.parent = transform;
-            exploded.localPosition = new Vector3(0.01f, 0.15f, 0.01f);
-            exploded.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-            exploded.localRotation = Quaternion.identity;
+            Transform effect = Instantiate(effectPrefab);
+            effect.parent = transform;
+            effect.localPosition = new Vector3(0.01f, 0.15f, 0.01f);
+            effect.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+            effect.localRotation = Quaternion.identity;
         }
     }
 }

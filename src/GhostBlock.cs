@@ -75,12 +75,12 @@ public class GhostBlock : MonoBehaviour
         explosionParticle.transform.position = transform.position;
         explosionParticle.gameObject.SetActive(true);
 
-        var mes = explosionParticle.transform.Find("Explosion").gameObject.GetComponent<Renderer>();
+        var explosionRenderer = explosionParticle.transform.Find("Explosion").gameObject.GetComponent<Renderer>();
         // particleColor must be set before breaking, otherwise ToUpper throws on null. The
         // material key is the upper-cased color.
-        mes.material = ResourcesManager.getMaterial(particleColor.ToUpper());
-        var mes1 = explosionParticle.transform.Find("Explosion/ExplosionLargerPieces").gameObject.GetComponent<Renderer>();
-        mes1.material = ResourcesManager.getMaterial(particleColor.ToUpper());
+        explosionRenderer.material = ResourcesManager.getMaterial(particleColor.ToUpper());
+        var largerPiecesRenderer = explosionParticle.transform.Find("Explosion/ExplosionLargerPieces").gameObject.GetComponent<Renderer>();
+        largerPiecesRenderer.material = ResourcesManager.getMaterial(particleColor.ToUpper());
     }
 
     private void PlayShock()
