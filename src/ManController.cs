@@ -37,8 +37,8 @@ public class ManController : MonoBehaviour {
         this.opponentPlayer = player;
     }
 
-    public virtual void SetAnimatorBool(string anim, bool b) {
-        animator.SetBool(anim, b);
+    public virtual void SetAnimatorBool(string anim, bool value) {
+        animator.SetBool(anim, value);
     }
 
     public virtual void SetAnimatorTrigger(bool isWin) {
@@ -62,7 +62,7 @@ public class ManController : MonoBehaviour {
     }
 
     public virtual void SetLayerWeight(int layer, int weight) {
-        animator.SetLayerWeight(layer, (float)weight);
+        animator.SetLayerWeight(layer, weight);
     }
 
     public virtual void SetLayerWeight(int layer, float weight) {
