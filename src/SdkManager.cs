@@ -319,8 +319,8 @@ public class SdkManager : MonoBehaviour
 
 
 
-        HippoNativeExpressStyle nagv2 = new HippoNativeExpressStyle();
-        nagv2.radius = 20;
+        HippoNativeExpressStyle nativeExpressStyle = new HippoNativeExpressStyle();
+        nativeExpressStyle.radius = 20;
 
         //◆设置回调函数
         HippoSDKBase.onAdload = new HippoSDKBase.HippoAdLoaded(AdLoaded);
@@ -335,7 +335,7 @@ public class SdkManager : MonoBehaviour
 
         // The in-feed ad spans the full screen width, and its height is that width times 0.695
         // rounded up, e.g. 1080 px wide gives 750.6, so 751.
-        HippoSDKAndroid.initNativeExpressAd(hippoNativeExpressIds.ToArray(), Screen.width, Mathf.CeilToInt(Screen.width * 0.695f), nagv2);
+        HippoSDKAndroid.initNativeExpressAd(hippoNativeExpressIds.ToArray(), Screen.width, Mathf.CeilToInt(Screen.width * 0.695f), nativeExpressStyle);
         // Screen.height / 2 is integer division, and the safe-area offset is added to it, e.g.
         // 1920 high with a 0 offset gives y 960, and with an 80 offset gives 1040.
         HippoSDKAndroid.setNativeExpressPosition(AD_NATIVEEXPRESS, 0, Mathf.CeilToInt(Screen.height / 2 + Screen.safeArea.position.y));
@@ -543,7 +543,7 @@ public class SdkManager : MonoBehaviour
         foreach (System.Reflection.FieldInfo f in devInfoType.GetFields())
         {
             DevInfo val = (DevInfo)f.GetValue(devInfo);
-            int t = (int)val.GetType().GetField("type").GetValue(val);
+            int platformId = (int)val.GetType().GetField("type").GetValue(val);
             System.Reflection.FieldInfo[] fs = val.GetType().GetFields();
             Hashtable dev = new Hashtable();
             foreach (System.Reflection.FieldInfo fi in fs)
@@ -566,7 +566,7 @@ public class SdkManager : MonoBehaviour
                 }
             }
             // Hashtable.Add throws if two DevInfo fields share the same type value.
-            dictPlat.Add(t, dev);
+            dictPlat.Add(platformId, dev);
         }
 
         // The SDK is initialised before the platform config is applied, and the handlers are wired
