@@ -82,8 +82,7 @@ namespace NetEarnSDK {
                 {
                     if (res.Contains("update_info"))
                     {
-                        string url1 = ((Hashtable)res["update_info"])["url"] as string;
-                        Application.OpenURL(url1);
+                        Application.OpenURL(((Hashtable)res["update_info"])["url"] as string);
                         return;
                     }
                 }
