@@ -24,8 +24,7 @@ namespace Common {
             }
             Material[] mats = Resources.LoadAll<Material>("Material");
             foreach (Material mat in mats) {
-                Material nMat = mat;
-                materialDic.Add(mat.name.ToLower(), nMat);
+                materialDic.Add(mat.name.ToLower(), mat);
             }
         }
 
