@@ -65,9 +65,9 @@ public class PersonalCtrl : MonoBehaviour
         // On error the icon keeps whatever sprite it already had.
         if(www.error == null)
         {
-            var t = www.texture;
+            var texture = www.texture;
             // A pivot of Vector2.zero places the sprite's pivot at its bottom-left corner.
-            icon.sprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), Vector2.zero);
+            icon.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
         }
         else
         {
@@ -111,7 +111,7 @@ public class PersonalCtrl : MonoBehaviour
         Common.StatUtil.onEvent("880011");
 
         // The withdraw view is parented under popup, so it is destroyed together with this panel.
-        var go = Instantiate(Resources.Load("UI/PersonalView/ui_withdrawview") , popup.transform);
+        Instantiate(Resources.Load("UI/PersonalView/ui_withdrawview") , popup.transform);
     }
 
     void OnWalletBtnClick()
@@ -122,14 +122,14 @@ public class PersonalCtrl : MonoBehaviour
         // throws.
         var go = Instantiate(Resources.Load("UI/PersonalView/ui_walletview") , popup.transform) as GameObject;
         var ctrl = go.GetComponent<walletControl>();
-        ctrl.Init( OnWaitdraw );
+        ctrl.Init( OnWithdraw );
 
     }
 
     /// <summary>
     /// Callback handed to the wallet view. It ignores the result it receives.
     /// </summary>
-    void OnWaitdraw(bool b)
+    void OnWithdraw(bool b)
     {
 
     }
