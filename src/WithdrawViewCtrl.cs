@@ -48,12 +48,12 @@ public class WithdrawViewCtrl : MonoBehaviour
         {
             var obj = GameObject.Instantiate(contentItem);
             obj.transform.SetParent(content.transform, false);
-            var co = obj.GetComponent<ExchangeItem>();
-            co.Init(exchangeStructs[i], onSelect);
+            var item = obj.GetComponent<ExchangeItem>();
+            item.Init(exchangeStructs[i], onSelect);
             // Every item starts deselected. onSelect(0) then highlights whichever item has _id 0,
             // if any.
-            co.onSelect(false);
-            list.Add(co);
+            item.onSelect(false);
+            list.Add(item);
         }
         txtExchangeContent.color = Color.gray;
         onSelect(0);
@@ -132,7 +132,7 @@ public class WithdrawViewCtrl : MonoBehaviour
                 _event.Add("rmb",data.Cash.ToString());
                 if (selectId > 1 && !UserInfoMgr.Instance.isVertify)
                 {
-                    var uiobj = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/UI/ui_IDsview"), GameObject.Find("Canvas").transform) as GameObject;
+                    var uiobj = (GameObject)GameObject.Instantiate(Resources.Load("Prefab/UI/ui_IDsview"), GameObject.Find("Canvas").transform);
 
                     uiobj.GetComponent<IDsViewCtrl>().EnterCallback = () =>
                      {
