@@ -61,14 +61,14 @@ public class SkinPanelScripts : MonoBehaviour
         }
 	}
 
-    private void OnUpdateBallPrefab(GameObject GO)
+    private void OnUpdateBallPrefab(GameObject ballGo)
     {
         if (renderGo != null)
         {
             GameObject.Destroy(renderGo);
         }
 
-        renderGo = GO;
+        renderGo = ballGo;
         renderGo.transform.parent = cameraTf;
         renderGo.transform.localPosition = new Vector3(0, 0, 0.7f);
         renderGo.transform.localEulerAngles = new Vector3(90, 0, 0);
@@ -77,9 +77,9 @@ public class SkinPanelScripts : MonoBehaviour
     }
 
 
-    private void OnUseButtonClick(Transform go)
+    private void OnUseButtonClick(Transform ballTf)
     {
-        int ballId = GetIndexByName(go.name);
+        int ballId = GetIndexByName(ballTf.name);
 
         Dictionary<string, string> map = new Dictionary<string, string>();
         map["skin_use"] = ballId.ToString();
