@@ -40,8 +40,8 @@ public class ExchangeItem : MonoBehaviour
         _action(_id);
     }
 
-    public void onSelect(bool b)
+    public void onSelect(bool selected)
     {
-        imgSelect.gameObject.SetActive(b);
+        imgSelect.gameObject.SetActive(selected);
     }
 }
