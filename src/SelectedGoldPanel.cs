@@ -36,21 +36,21 @@ public class SelectedGoldPanel : MonoBehaviour
 
     void Awake()
     {
-        GoldTipsPanel = (GameObject)transform.parent.Find("GoldTipsPanel").gameObject;
+        GoldTipsPanel = transform.parent.Find("GoldTipsPanel").gameObject;
         GoldTipsPanel.SetActive(false);
-        MatchingPvpPanel = (GameObject)transform.parent.Find("MatchingPvpPanel").gameObject;
+        MatchingPvpPanel = transform.parent.Find("MatchingPvpPanel").gameObject;
         MatchingPvpPanel.SetActive(false);
 
-        mainMenuPanel = (GameObject)transform.parent.Find("MainMenu").gameObject;
+        mainMenuPanel = transform.parent.Find("MainMenu").gameObject;
 
-        rewardValue = (UnityEngine.UI.Text)transform.Find("com_gold_di/rewardValue").GetComponent<Text>();
-        costValue = (UnityEngine.UI.Text)transform.Find("com_gold_di/costValue").GetComponent<Text>();
-        cup_num = (UnityEngine.UI.Text)transform.Find("com_gold_di/cupImg/cup_num").GetComponent<Text>();
-        RightBtn = (UnityEngine.UI.Button)transform.Find("RightBtn").GetComponent<Button>();
-        LeftBtn = (UnityEngine.UI.Button)transform.Find("LeftBtn").GetComponent<Button>();
-        enterBtn = (UnityEngine.UI.Button)transform.Find("enterBtn").GetComponent<Button>();
-        ruleTxt = (UnityEngine.UI.Text)transform.Find("com_gold_di/com_piaodai/ruleTxt").GetComponent<Text>();
-        goldTxt = (UnityEngine.UI.Text)transform.Find("goldText").GetComponent<Text>();
+        rewardValue = transform.Find("com_gold_di/rewardValue").GetComponent<Text>();
+        costValue = transform.Find("com_gold_di/costValue").GetComponent<Text>();
+        cup_num = transform.Find("com_gold_di/cupImg/cup_num").GetComponent<Text>();
+        RightBtn = transform.Find("RightBtn").GetComponent<Button>();
+        LeftBtn = transform.Find("LeftBtn").GetComponent<Button>();
+        enterBtn = transform.Find("enterBtn").GetComponent<Button>();
+        ruleTxt = transform.Find("com_gold_di/com_piaodai/ruleTxt").GetComponent<Text>();
+        goldTxt = transform.Find("goldText").GetComponent<Text>();
 
         LeftBtn.onClick.AddListener(OnLeftButtonClick);
         RightBtn.onClick.AddListener(OnRightButtonClick);
