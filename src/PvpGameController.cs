@@ -111,12 +111,12 @@ public class PvpGameController : MonoBehaviour
 
     private void Start()
     {
-        _camnormal = (GameObject)transform.Find("/Main Camera").gameObject;
-        _audioSource = (AudioSource)transform.Find("/GAMEMANAGER").GetComponent<AudioSource>();
-        _discShot = (GameObject)transform.Find("/effect_disc_shot").gameObject;
+        _camnormal = transform.Find("/Main Camera").gameObject;
+        _audioSource = transform.Find("/GAMEMANAGER").GetComponent<AudioSource>();
+        _discShot = transform.Find("/effect_disc_shot").gameObject;
         _discShotParticle = _discShot.GetComponentInChildren<ParticleSystem>();
 
-        _secondLbl = (TextMesh)transform.Find("/Pingtai/PVPSecond").GetComponent<TextMesh>();
+        _secondLbl = transform.Find("/Pingtai/PVPSecond").GetComponent<TextMesh>();
 
         InitGame();
         RangeCatch();
@@ -368,7 +368,7 @@ public class PvpGameController : MonoBehaviour
         // are redone every round.
         _discGet = _ball.transform.Find("effect_disc_get").gameObject.GetComponentInChildren<ParticleSystem>();
 
-        _player = GameObject.FindGameObjectWithTag("Player") as GameObject;
+        _player = GameObject.FindGameObjectWithTag("Player");
         _playerCtrl = _player.GetComponent<PlayerController>();
         _discRigidbody = _ball.GetComponent<Rigidbody>();
 
@@ -401,8 +401,8 @@ public class PvpGameController : MonoBehaviour
 
             // A press that starts on a UI element is skipped for the whole frame, including the
             // release check below.
-            int ic = Input.touches.Length;
-            for (int i = 0; i < ic; i++)
+            int touchCount = Input.touches.Length;
+            for (int i = 0; i < touchCount; i++)
             {
                 if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(Input.GetTouch(i).fingerId))
                 {
@@ -459,8 +459,8 @@ public class PvpGameController : MonoBehaviour
     {
         // Movement is absolute from the drag start. A full-screen-width drag moves 2 × 0.75 × 1.7
         // = 2.55 on x, and a full-height drag moves 1.17 × 3 = 3.51 on z, before clamping.
-        _nextX = _playStartPos.x + 2 * MaxX * ((_mouseCurrentPos.x - _mouseStartPos.x) / (float)Screen.width) * 1.7f;
-        _nextZ = _playStartPos.z + ((MaxZ - MinZ) * ((_mouseCurrentPos.y - _mouseStartPos.y) / (float)Screen.height)) * 3;
+        _nextX = _playStartPos.x + 2 * MaxX * ((_mouseCurrentPos.x - _mouseStartPos.x) / Screen.width) * 1.7f;
+        _nextZ = _playStartPos.z + ((MaxZ - MinZ) * ((_mouseCurrentPos.y - _mouseStartPos.y) / Screen.height)) * 3;
         // While a trigger contact is set, movement is limited so the player can't go further
         // toward the trigger point.
         if (_playerCtrl.TriggerPos != Vector3.zero)
@@ -515,14 +515,14 @@ public class PvpGameController : MonoBehaviour
 
     private void SetNormalizedPos()
     {
-        Vector2 divection = new Vector2(_mouseCurrentPos.x - _mousePreviousPos.x,
+        Vector2 direction = new Vector2(_mouseCurrentPos.x - _mousePreviousPos.x,
             _mouseCurrentPos.y - _mousePreviousPos.y).normalized;
         // Any nonzero drag direction drives the animator with -1, 0 or 1 per axis.
-        if (divection.x > 0.001f)
+        if (direction.x > 0.001f)
         {
             _playerCtrl.SetFloat("SpeedX", 1);
         }
-        else if (divection.x < -0.001f)
+        else if (direction.x < -0.001f)
         {
             _playerCtrl.SetFloat("SpeedX", -1);
         }
@@ -531,11 +531,11 @@ public class PvpGameController : MonoBehaviour
             _playerCtrl.SetFloat("SpeedX", 0);
         }
 
-        if (divection.y > 0.001f)
+        if (direction.y > 0.001f)
         {
             _playerCtrl.SetFloat("SpeedZ", 1);
         }
-        else if (divection.y < -0.001f)
+        else if (direction.y < -0.001f)
         {
             _playerCtrl.SetFloat("SpeedZ", -1);
         }
@@ -544,7 +544,7 @@ public class PvpGameController : MonoBehaviour
             _playerCtrl.SetFloat("SpeedZ", 0);
         }
 
-        if (divection.magnitude > 0.01f)
+        if (direction.magnitude > 0.01f)
         {
             _playerCtrl.SetLayerWeight(1, 1);
         }
