@@ -41,7 +41,7 @@ public class PvpFinishPanel : MonoBehaviour
 
     private Image winBg;
 
-    private GameObject obj;
+    private GameObject uiObj;
     
     private bool isUpMove = false;
     private GameObject effect_1;
@@ -49,10 +49,10 @@ public class PvpFinishPanel : MonoBehaviour
 
     private void Awake()
     {
-        obj = transform.Find("UIObj").gameObject;
+        uiObj = transform.Find("UIObj").gameObject;
         winImg = transform.Find("UIObj/Win/Win").GetComponent<Image>();
         winBg = transform.Find("UIObj/Win/BG").GetComponent<Image>();
-        obj.SetActive(false);
+        uiObj.SetActive(false);
         MainMenu = transform.parent.Find("MainMenu").gameObject;
         winCup = transform.Find("UIObj/Win/CupLbl").GetComponent<Text>();
         winName = transform.Find("UIObj/Win/NameLbl").GetComponent<Text>();
@@ -91,7 +91,7 @@ public class PvpFinishPanel : MonoBehaviour
         effect_2.SetActive(false);
         ChangeUI();
         // Puts the image back at startPosY so the rise plays again every time the panel is shown.
-        renderImgGo.transform.transform.localPosition = new Vector3(renderImgGo.transform.localPosition.x,
+        renderImgGo.transform.localPosition = new Vector3(renderImgGo.transform.localPosition.x,
             startPosY,
             renderImgGo.transform.localPosition.z);
         StartCoroutine(ChangeImgSate());
@@ -107,7 +107,7 @@ public class PvpFinishPanel : MonoBehaviour
     private void ChangeUI()
     {
         // The result layout stays hidden until Update sees the image arrive at endPosY.
-        obj.SetActive(false);
+        uiObj.SetActive(false);
         // When both winner and loser names are empty, the player's own name is shown in the winner
         // slot with the lose sprite and a mirrored grey background, and both sides get the cost
         // values.
@@ -154,7 +154,7 @@ public class PvpFinishPanel : MonoBehaviour
             // Each frame closes 20% of the remaining gap, for example from 50 to 366 the first
             // step reaches 113.2, so the end is never reached exactly and the check below allows a
             // margin of 1.
-            renderImgGo.transform.transform.localPosition = new Vector3(renderImgGo.transform.localPosition.x,
+            renderImgGo.transform.localPosition = new Vector3(renderImgGo.transform.localPosition.x,
                 Mathf.Lerp(renderImgGo.transform.localPosition.y, endPosY, 0.2f),
                 renderImgGo.transform.localPosition.z);
             if (renderImgGo.transform.localPosition.y >= endPosY - 1)
@@ -165,7 +165,7 @@ public class PvpFinishPanel : MonoBehaviour
                 // still active.
                 effect_2.SetActive(false);
                 effect_2.SetActive(true);
-                obj.SetActive(true);
+                uiObj.SetActive(true);
             }
         }
     }

@@ -41,7 +41,7 @@ public class PvpObjManager : MonoBehaviour {
         levelBtn = transform.Find("levelBtn").GetComponent<Button>();
         goldBtn = transform.Find("gold").GetComponent<Button>();
         videoBtn = transform.Find("MatchPanel/bg/Image").GetComponent<Button>();
-        goldText = transform.transform.Find("goldText").GetComponent<Text>();
+        goldText = transform.Find("goldText").GetComponent<Text>();
         matchPanel = transform.Find("MatchPanel").gameObject;
         maskGo = transform.Find("mask").gameObject;
         startBtn = transform.Find("MatchPanel/StartBtn").GetComponent<Button>();
