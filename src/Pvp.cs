@@ -119,10 +119,10 @@ public class Pvp
 
         for (int i = 0; i < dics.Count; ++i)
         {
-            Dictionary<string, string> mapData = dics[i];
-            Pvp map = new Pvp();
-            parsePvpData(map, mapData);
-            pvpInfo[map._id] = map;
+            Dictionary<string, string> pvpData = dics[i];
+            Pvp pvp = new Pvp();
+            parsePvpData(pvp, pvpData);
+            pvpInfo[pvp._id] = pvp;
         }
     }
 

@@ -73,10 +73,10 @@ public class PvpAI
 
         for (int i = 0; i < dics.Count; ++i)
         {
-            Dictionary<string, string> mapData = dics[i];
-            PvpAI map = new PvpAI();
-            parsePvpData(map, mapData);
-            pvpAIInfo[map._id] = map;
+            Dictionary<string, string> pvpData = dics[i];
+            PvpAI pvp = new PvpAI();
+            parsePvpData(pvp, pvpData);
+            pvpAIInfo[pvp._id] = pvp;
         }
     }
 

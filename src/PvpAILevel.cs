@@ -152,8 +152,8 @@ public class PvpAILevel {
         {
             return levelsInfo[aiLevelId];
         }
-        int tmp = Random.Range(0, levelsInfo.Count);
-        return levelsInfo[new List<int>(levelsInfo.Keys)[tmp]];
+        int randomIndex = Random.Range(0, levelsInfo.Count);
+        return levelsInfo[new List<int>(levelsInfo.Keys)[randomIndex]];
     }
 
     private static List<string> levelConfHeader = new List<string>();
@@ -188,16 +188,16 @@ public class PvpAILevel {
     /// <summary>
     /// The table writes decimals with a point, so they are read the same in every locale.
     /// </summary>
-    private static void parseLevelData(PvpAILevel l, Dictionary<string, string> levelData)
+    private static void parseLevelData(PvpAILevel level, Dictionary<string, string> levelData)
     {
-        l.Id = int.Parse(levelData["id"]);
-        l.RunSpeed = float.Parse(levelData["runSpeed"], CultureInfo.InvariantCulture);
-        l.RunSpeedRangeDelta = float.Parse(levelData["runSpeedRangeDelta"], CultureInfo.InvariantCulture);
-        l.DefendThinkTime = float.Parse(levelData["defendThinkTime"], CultureInfo.InvariantCulture);
-        l.DefendThinkRangeDelta = float.Parse(levelData["defendThinkRangeDelta"], CultureInfo.InvariantCulture);
-        l.AdjustThinkTime = float.Parse(levelData["adjustThinkTime"], CultureInfo.InvariantCulture);
-        l.AdjustThinkRangeDelta = float.Parse(levelData["adjustThinkRangeDelta"], CultureInfo.InvariantCulture);
-        l.ShootThinkTime = float.Parse(levelData["shootThinkTime"], CultureInfo.InvariantCulture);
-        l.ShootThinkRangeDelta = float.Parse(levelData["shootThinkRangeDelta"], CultureInfo.InvariantCulture);
+        level.Id = int.Parse(levelData["id"]);
+        level.RunSpeed = float.Parse(levelData["runSpeed"], CultureInfo.InvariantCulture);
+        level.RunSpeedRangeDelta = float.Parse(levelData["runSpeedRangeDelta"], CultureInfo.InvariantCulture);
+        level.DefendThinkTime = float.Parse(levelData["defendThinkTime"], CultureInfo.InvariantCulture);
+        level.DefendThinkRangeDelta = float.Parse(levelData["defendThinkRangeDelta"], CultureInfo.InvariantCulture);
+        level.AdjustThinkTime = float.Parse(levelData["adjustThinkTime"], CultureInfo.InvariantCulture);
+        level.AdjustThinkRangeDelta = float.Parse(levelData["adjustThinkRangeDelta"], CultureInfo.InvariantCulture);
+        level.ShootThinkTime = float.Parse(levelData["shootThinkTime"], CultureInfo.InvariantCulture);
+        level.ShootThinkRangeDelta = float.Parse(levelData["shootThinkRangeDelta"], CultureInfo.InvariantCulture);
     }
 }
