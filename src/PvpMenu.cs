@@ -229,9 +229,9 @@ public class PvpMenu : MonoBehaviour
 	{
 		// Once the stored level passes MAX_LEVEL the waiting overlay covers the level button.
 		// OnLevelBtnClick refuses the click by the same test.
-		var bl = PlayerPrefs.GetInt("Level") > Global.MAX_LEVEL;
+		var pastMaxLevel = PlayerPrefs.GetInt("Level") > Global.MAX_LEVEL;
 		Debug.Log(PlayerPrefs.GetInt("Level") + "-------------");
-		wait.gameObject.SetActive(bl);
+		wait.gameObject.SetActive(pastMaxLevel);
 	}
 
 
