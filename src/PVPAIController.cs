@@ -428,14 +428,14 @@ public class PVPAIController : ManController
         {
             // Both values are clamped afterwards, so an infinite slope still ends inside the area.
             float x = (maxZ - ball.transform.position.z) / k;
-            float y = (maxX - ball.transform.position.x) * k;
-            nextPos = new Vector3(Mathf.Clamp(x, minX, maxX), limitY, Mathf.Clamp(y, minZ, maxZ));
+            float z = (maxX - ball.transform.position.x) * k;
+            nextPos = new Vector3(Mathf.Clamp(x, minX, maxX), limitY, Mathf.Clamp(z, minZ, maxZ));
         }
         else if (angle > 90 && angle < 180)
         {
             float x = (minZ - ball.transform.position.z) / k;
-            float y = (minX - ball.transform.position.x) * k;
-            nextPos = new Vector3(Mathf.Clamp(x, minX, maxX), limitY, Mathf.Clamp(y, minZ, maxZ));
+            float z = (minX - ball.transform.position.x) * k;
+            nextPos = new Vector3(Mathf.Clamp(x, minX, maxX), limitY, Mathf.Clamp(z, minZ, maxZ));
         }
         else
         {
