@@ -214,7 +214,7 @@ public class PvpFinishPanel : MonoBehaviour
             InterstitialAd();
             GameManager.instance.Ball.gameObject.SetActive(false);
             GameManager.instance.DestroyPVPUI();
-            SceneController.Instance.ClreaSceneObj();
+            SceneController.Instance.ClearSceneObj();
             MatchingPvpPanel.SetActive(true);
             // The panel is active while this runs, so the toggle hides it.
             OnPanelChange();
@@ -247,7 +247,7 @@ public class PvpFinishPanel : MonoBehaviour
         GameManager.instance.DestroyPVPUI();
         GameManager.instance.CurGameType = GameManager.GameType.pvp;
         MainMenu.SetActive(true);
-        SceneController.Instance.ClreaSceneObj();
+        SceneController.Instance.ClearSceneObj();
         // The panel is active while this runs, so the toggle hides it.
         OnPanelChange();
     }

@@ -351,7 +351,7 @@ public class PvpMenu : MonoBehaviour
 		OnChangePanel();
 		//关闭单人玩家
 		GameManager.instance.Ball.gameObject.SetActive(false);
-		SceneController.Instance.ClreaSceneObj();
+		SceneController.Instance.ClearSceneObj();
 
 		Dictionary<string, string> param = new Dictionary<string, string>();
 		param["level"] = PlayerPrefs.GetInt("Level").ToString();

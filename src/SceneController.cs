@@ -58,7 +58,7 @@ public class SceneController : MonoBehaviour
     /// Destroys every object spawned for the round and empties the lists, so InitScene can refill
     /// them. The player is only hidden, not destroyed, because InitPlayer reuses it.
     /// </summary>
-    public void ClreaSceneObj()
+    public void ClearSceneObj()
     {
         for (int i = 0; i < enemyBlocks.Count; i++)
         {
@@ -120,7 +120,7 @@ public class SceneController : MonoBehaviour
     public IEnumerator ReInitScene()
     {
         yield return new WaitForSeconds(0.1f);
-        ClreaSceneObj();
+        ClearSceneObj();
         InitScene();
         yield return null;
     }
