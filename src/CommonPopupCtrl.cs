@@ -82,7 +82,7 @@ public class CommonPopupCtrl : MonoBehaviour
         // both through closedCallback.
         SdkManager.closedCallback = () =>
         {
-            SdkManager.Instance.GetGold(HttpApiHelps.GetGoldType.Double, "", 101);
+            SdkManager.Instance.GetGold(HttpApiHelps.GetGoldType.Double, "", (int)HttpApiHelps.GetGoldType.Pass);
             OnCloseBtnHandle();
         };
         SdkManager.Instance.ShowRewardVideoAds(true);
