@@ -29,7 +29,7 @@ public class BlockController : MonoBehaviour
     private Vector3 shadowPos;//影子初始坐标
 
     public int GroupId { get => groupId; set => groupId = value; }
-    public int SetLevel { get => level; set => level = value; }
+    public int Level { get => level; set => level = value; }
     public BlockRunType RunType { get => runType;}
 
     private void Start()
@@ -37,7 +37,7 @@ public class BlockController : MonoBehaviour
         BlockInfo blockInfo = gameObject.GetComponent<BlockInfo>();
         if(blockInfo != null)
         {
-            level = blockInfo.SetLevel;
+            level = blockInfo.Level;
             height = blockInfo.height;
         }
         shadow = transform.Find("Shadow");

@@ -30,7 +30,7 @@ public class BlockInfo :  MonoBehaviour {
         }
     }
 
-    public int SetLevel {
+    public int Level {
         get {
             return level;
         }
@@ -66,7 +66,7 @@ public class BlockInfo :  MonoBehaviour {
 
             // Only level 1 blocks show a shadow. It follows the block on x and z at a fixed y of
             // -277.
-            if(shadow != null && SetLevel == 1) {
+            if(shadow != null && Level == 1) {
                 if(!shadow.gameObject.activeSelf) {
                     shadow.gameObject.SetActive(true);
                 }
@@ -82,15 +82,15 @@ public class BlockInfo :  MonoBehaviour {
     /// </summary>
     public void StartPlay() {
         if (transform.localPosition.y > 0.5f) {
-            SetLevel = 4;
+            Level = 4;
         }
         else if (transform.localPosition.y > 0.3f) {
-            SetLevel = 3;
+            Level = 3;
         } else if (transform.localPosition.y > 0.1f) {
-            SetLevel = 2;
+            Level = 2;
         }
         else {
-            SetLevel = 1;
+            Level = 1;
         }
         isStart = true;
 

@@ -669,7 +669,7 @@ public class SceneController : MonoBehaviour
                         // Up-down controllers are paused for 1 s so the falling block can settle.
                         Invoke("EnableBlockCtrl", 1.0f);
                     }
-                    bc.SetLevel = bc.SetLevel <= 1 ? 1 : (bc.SetLevel - 1);
+                    bc.Level = bc.Level <= 1 ? 1 : (bc.Level - 1);
                 }
                 else
                 {
@@ -683,10 +683,10 @@ public class SceneController : MonoBehaviour
                     }
                     Invoke("EnableBlockCtrl", 1.0f);
 
-                    rootBc.SetLevel = rootBc.SetLevel <= 1 ? 1 : (rootBc.SetLevel - 1);
+                    rootBc.Level = rootBc.Level <= 1 ? 1 : (rootBc.Level - 1);
                 }
                 blockInfo.useGravity = true;
-                blockInfo.SetLevel = blockInfo.SetLevel <= 1 ? 1 : (blockInfo.SetLevel - 1);
+                blockInfo.Level = blockInfo.Level <= 1 ? 1 : (blockInfo.Level - 1);
             }
         }
 
