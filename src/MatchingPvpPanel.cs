@@ -18,7 +18,7 @@ public class MatchingPvpPanel : MonoBehaviour
     Text othersName;
     Text othersCoin;
 
-    int leaveSeconds;
+    int leaveTicks;
 
     GameObject searchObj;
     Text searchText;
@@ -63,7 +63,7 @@ public class MatchingPvpPanel : MonoBehaviour
 
         // Random.Range with int arguments excludes the upper bound, so this yields 10 to 19 ticks
         // of 0.2 s, a search of about 2 to 3.8 seconds.
-        leaveSeconds = Random.Range(10, 20);
+        leaveTicks = Random.Range(10, 20);
         othersName.text = "";
         othersCup.text = "";
         othersCoin.text = "";
@@ -78,13 +78,13 @@ public class MatchingPvpPanel : MonoBehaviour
 
     IEnumerator DoCountDown()
     {
-        while (leaveSeconds > 0)
+        while (leaveTicks > 0)
         {
             yield return new WaitForSeconds(0.2f);
-            leaveSeconds--;
+            leaveTicks--;
             // Decrementing before indexing keeps the index within 0 to 2, so the three dot
             // patterns cycle as the count falls.
-            searchText.text = searchTextArr[leaveSeconds % 3];
+            searchText.text = searchTextArr[leaveTicks % 3];
         }
 
         StopCoroutine(DoCountDown());
