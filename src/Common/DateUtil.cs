@@ -6,10 +6,10 @@ namespace Common {
         /// true gives seconds, false milliseconds since the Unix epoch. Both are rounded, not
         /// truncated.
         /// </summary>
-        public static long GetTimeStamp(bool bflag = true) {
+        public static long GetTimeStamp(bool inSeconds = true) {
             TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
             long ret;
-            if (bflag) {
+            if (inSeconds) {
                 ret = Convert.ToInt64(ts.TotalSeconds);
             }
             else {

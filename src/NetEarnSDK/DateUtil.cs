@@ -26,11 +26,11 @@ namespace NetEarnSDK{
             return d.AddDays(day);
         }
 
-        public static long GetTimeStamp(bool bflag = true)
+        public static long GetTimeStamp(bool inSeconds = true)
         {
             TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
             long ret;
-            if (bflag)
+            if (inSeconds)
                 ret = Convert.ToInt64(ts.TotalSeconds);
             else
                 ret = Convert.ToInt64(ts.TotalMilliseconds);
